@@ -1,0 +1,31 @@
+using NAudio.Wave;
+using System;
+
+namespace MediaPlayer.SplitAudio
+{
+    class WaveLoader
+    {
+        /// <summary>
+        /// Tries MP3 first, then WAV; any MP3 failure is swallowed and only a WAV failure is
+        /// reported as unsupported.
+        /// </summary>
+        public WaveChannel32 LoadWave(string fileName)
+        {
+            try
+            {
+                return new WaveChannel32(new Mp3FileReader(fileName));
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
+                return new WaveChannel32(new WaveFileReader(fileName));
+            }
+            catch (Exception)
+            {
+                throw new InvalidOperationException("Unsupported file format");
+            }
+        }
+    }
+}

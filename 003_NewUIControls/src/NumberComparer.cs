@@ -1,0 +1,67 @@
+using System;
+using System.Windows.Forms;
+
+namespace NewUIControls
+{
+    public sealed class NumberComparer : ComparerBase
+    {
+        #region Constructors
+
+        public NumberComparer(int column, SortOrder sortOrder) : base(column, sortOrder)
+        {
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Empty or null gives false; char.IsDigit also accepts Unicode decimal digits beyond 0 to
+        /// 9.
+        /// </summary>
+        private bool IsDigit(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return false;
+            for (int i = 0; i < value.Length; i++)
+            {
+                if (!char.IsDigit(value, i))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Nulls sort before any value. Non-strings, empty strings and strings with any non-digit
+        /// character, such as "-5" or "1.5", compare as equal, so only plain digit strings are
+        /// ordered numerically.
+        /// </summary>
+        public override int Compare(object x, object y)
+        {
+            object x1 = x;
+            object y1 = y;
+
+            if (x1 == null && y1 == null)
+            {
+                return 0;
+            }
+
+            if ((x1 == null) && (y1 != null))
+                return -1;
+            
+            if ((x1 != null) && (y1 == null))
+                return 1;
+
+            string s1 = x1 as string;
+            string s2 = y1 as string;
+
+            if (IsDigit(s1) && IsDigit(s2))
+                return Convert.ToDecimal(s1).CompareTo(Convert.ToDecimal(s2));
+
+            return 0;
+        }
+
+        #endregion
+
+    }
+}
