@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NAudio.Wave;
-using NewHelpers.Exceptions;
 using NewHelpers.Logging;
 
 namespace MediaPlayer.SplitAudio

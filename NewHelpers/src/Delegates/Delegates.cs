@@ -1,0 +1,8 @@
+namespace NewHelpers.Delegates
+{
+    public delegate void VoidVoid();
+
+    public delegate void VoidGeneric<T>(T arg);
+
+    public delegate void VoidGeneric<T1, T2>(T1 arg1, T2 arg2);
+}
