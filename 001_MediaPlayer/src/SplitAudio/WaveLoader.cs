@@ -13,7 +13,7 @@ namespace MediaPlayer.SplitAudio
         {
             try
             {
-                return new WaveChannel32(new Mp3FileReader(fileName));
+                return new WaveChannel32(new Mp3FileReader(fileName, format => new NLayerFrameDecompressor(format)));
             }
             catch (Exception)
             {

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.IO;
+using MediaPlayer.SplitAudio;
+using NewHelpers.Helpers;
+using Xunit;
+
+namespace MediaPlayer.Tests
+{
+    public class SyllableAnaliserTests
+    {
+        [Fact]
+        public void StartSplitsEachFileAndReportsProgress()
+        {
+            using (var files = new MediaFiles())
+            {
+                var progress = new ProgressHelper();
+                var events = new List<string>();
+                SyllableProgressEventArgs last = null;
+                progress.Begin += (s, e) => events.Add("begin");
+                progress.Progress += (s, e) => last = (SyllableProgressEventArgs)e;
+                progress.Complete += (s, e) => events.Add("complete");
+                var broken = files.Write("broken.mp3", "not audio");
+
+                var result = new SyllableAnaliser(progress, new AnalyzerParameter(300, 0, 0, 50, 0.045f))
+                    .Start(new[] { Path.GetFullPath(MediaFiles.Wav), Path.GetFullPath(MediaFiles.Mp3), broken });
+
+                Assert.Equal(new[] { "begin", "complete" }, events);
+                Assert.Equal(30, last.MaxTotalValue);
+                Assert.Equal(3, result.Count);
+                foreach (var file in new[] { result[0], result[1] })
+                {
+                    Assert.True(file.IsValid);
+                    Assert.Equal(2, file.Syllables.Count);
+                    Assert.InRange(file.Syllables[0].End, 250, 400);
+                    Assert.InRange(file.Syllables[1].Start, 750, 900);
+                    Assert.InRange(file.Syllables[1].End, 1050, 1200);
+                }
+                Assert.False(result[2].IsValid);
+                Assert.Null(result[2].Syllables);
+            }
+        }
+
+        [Fact]
+        public void PaddingStaysWithinTheFile()
+        {
+            var result = new SyllableAnaliser().Start(new[] { Path.GetFullPath(MediaFiles.Wav) });
+
+            var syllables = result[0].Syllables;
+            Assert.Equal(0, syllables[0].Start);
+            Assert.Equal(1500, syllables[1].End);
+        }
+    }
+}
