@@ -6,11 +6,8 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using NewHelpers;
 using NewHelpers.Delegates;
-using NewHelpers.Delegates.ExtEventArgs;
 using NewUIControls.Design;
-using NewUIControls.DocumentationProviders;
 using NewUIControls.Helpers;
-using FontStyle = NewUIControls.Helpers.FontStyle;
 
 namespace NewUIControls
 {

@@ -6,7 +6,6 @@ using NewUIControls.Helpers;
 using NewUIControls.Design;
 using System.Drawing.Drawing2D;
 using NewUIControls.SkinComponents;
-using SystemFunctions;
 using NewHelpers;
 using NewHelpers.Logging;
 
@@ -416,7 +415,7 @@ namespace NewUIControls
             advancedFormHeader.IsActivated = isActive;
             if (IsShowStatusBar)
             {
-                var type = isActive ? ESkinControlType.FormStatusBarActive : ESkinControlType.FormStatusBar;
+                var type = isActive ? ESkinControlType.FormStatusBar : ESkinControlType.FormStatusBarInactive;
                 if (advancedSkinManager.ContainsSkinPart(type))
                 {
                     statusBar.SkinControlType = type;

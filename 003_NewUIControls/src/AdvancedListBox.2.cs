@@ -12,26 +12,12 @@ using System.Linq;
 using NewHelpers;
 using NewUIControls.Design;
 using NewUIControls.Helpers;
+using JetBrains.Annotations;
 
 namespace NewUIControls
 {
-	[ToolboxBitmap(typeof(ListBox))]
-	[Designer(typeof(AdvancedListBoxDesigner))]
-	[DefaultEvent("SelectedChanged")]
-	[DefaultProperty("Items")]
     public partial class AdvancedListBox : AdvancedPanel
     {
-    	#region Enums
-		/// <summary>
-		/// This selects how the info label is placed when it is shown over the list.
-		/// </summary>
-		public enum EInfoBehavior
-		{
-			Auto, 
-			Centered
-		}
-        #endregion
-        
 		#region Your properties
 		[Browsable(true)][DefaultValue(false)][Category("Performance")][Description("Unstable for now.")]
 		public bool IsWorkingAsynchronously

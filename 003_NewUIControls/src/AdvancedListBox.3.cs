@@ -5,11 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using NewHelpers;
 using NewHelpers.Logging;
-using NewHelpers.NewTimer;
-using NewUIControls.AdvancedListBoxModel;
 using NewUIControls.Design;
 using NewUIControls.Helpers;
-using PowerCollections;
 
 namespace NewUIControls
 {

@@ -10,7 +10,6 @@ using NewHelpers;
 using NewHelpers.Logging;
 using NewUIControls.Helpers;
 using NewUIControls.Properties;
-using NewUIControls.ScrollBar;
 using Wintellect.PowerCollections;
 
 namespace NewUIControls {

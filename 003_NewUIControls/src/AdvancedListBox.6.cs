@@ -11,7 +11,6 @@ using NewHelpers.Logging;
 using NewUIControls.Design;
 using NewUIControls.Helpers;
 using NewUIControls.SkinRenderers;
-using PowerCollections;
 
 namespace NewUIControls
 {
@@ -708,7 +707,7 @@ namespace NewUIControls
 				}
 			}
 
-			if (SelectionMode != ESelectionMode.None) {
+			if (SelectionMode != SelectionMode.None) {
 				EListItemState paintState = EListItemState.Normal;
 				if (item.Selected) {
 					paintState |= EListItemState.Selected;

@@ -13,7 +13,7 @@ using NewHelpers.Logging;
 using NewUIControls.Properties;
 using NewUIControls.SkinRenderers;
 using Wintellect.PowerCollections;
-using EList = Wintellect.PowerCollections.List<NewUIControls.AdvancedListItem>;
+using JetBrains.Annotations;
 
 #endregion
 

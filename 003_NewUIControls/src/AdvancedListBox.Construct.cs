@@ -1,10 +1,6 @@
 using System;
-using Helpers;
-using Helpers.Visual;
 using NewUIControls.Helpers;
-using NewUIControls.NewDrawHelpers;
 using NewUIControls.SkinComponents;
-using TextAlignment = Helpers.Visual.TextAlignment;
 using NewUIControls.SkinRenderers;
 using System.ComponentModel;
 using System.Drawing;

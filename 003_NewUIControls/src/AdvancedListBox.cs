@@ -10,11 +10,8 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using NewHelpers;
 using NewUIControls.Helpers;
-using NewUIControls.Themes.Controlling;
-using SystemFunctions;
 using Wintellect.PowerCollections;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
-using ScrollBar = NewUIControls.Controls.ScrollBar;
 using System.Drawing.Text;
 
 namespace NewUIControls

@@ -10,6 +10,7 @@ using System.Linq;
 using NewHelpers;
 
 using Wintellect.PowerCollections;
+using JetBrains.Annotations;
 
 namespace NewUIControls
 {

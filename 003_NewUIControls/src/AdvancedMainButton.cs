@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using Helpers;
 using NewHelpers;
-using NewHelpers.FastAccessControls;
 using NewUIControls.Design;
 using NewUIControls.SkinComponents;
 

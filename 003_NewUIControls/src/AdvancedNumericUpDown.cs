@@ -3,9 +3,7 @@ namespace NewUIControls
     using System;
 
     using Helpers;
-    using ComponentModel;
     using Design;
-    using Drawing;
 
     using NewHelpers;
     using NewHelpers.Logging;
@@ -18,7 +16,6 @@ namespace NewUIControls
 
     using SkinComponents;
 
-    using Utils;
 
     /// <summary>
     /// Allows the user to enter and select numeric values by using the mouse

@@ -7,7 +7,6 @@ using NewHelpers;
 using NewUIControls.SkinRenderers;
 using NewUIControls.Design;
 using System.ComponentModel;
-using PowerCollections;
 using NewUIControls.SkinComponents;
 namespace NewUIControls
 {

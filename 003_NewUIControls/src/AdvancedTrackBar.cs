@@ -738,7 +738,7 @@ namespace NewUIControls
 			{
 				// Pushed while the left button is held, Hot while still grabbed after it is
 				// released.
-				state = MouseButtons == MouseButtons.Left ? EButtonState.Pushed : EButtonState.Hot;
+				state = MouseButtons == MouseButtons.Left ? EButtonState.MouseDown : EButtonState.MouseOver;
 			}
 			return state;
 		}

@@ -827,8 +827,8 @@ namespace NewUIControls
 			else if (_lastHitArea == ETrackBarHitArea.Tracker)
 			{
 				trackerState = MouseButtons == MouseButtons.Left
-				               	? EButtonState.Pushed
-				               	: EButtonState.InMouse;
+				               	? EButtonState.MouseDown
+				               	: EButtonState.MouseOver;
 			}
 			return trackerState;
 		}

@@ -5,7 +5,6 @@ using NewHelpers;
 
 namespace NewUIControls
 {
-    using NewHelpers.Config;
     using NewHelpers.Logging;
     using NewUIControls.Helpers;
     using NewUIControls.SkinComponents;

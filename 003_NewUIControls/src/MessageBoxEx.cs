@@ -55,7 +55,7 @@ namespace NewUIControls
 			this.ContentPanel.Controls.Add(this.textLabel);
 			this.ContentPanel.Location = new System.Drawing.Point(1, 24);
 			this.ContentPanel.Size = new System.Drawing.Size(398, 128);
-			this.ContentPanel.SkinControlType = NewSkins.ESkinControlType.FormBoxBackground;
+			this.ContentPanel.SkinControlType = ESkinControlType.FormBoxBackground;
 
 			// statusBarArea
 			this.statusBarArea.Size = new System.Drawing.Size(400, 1);
@@ -114,7 +114,7 @@ namespace NewUIControls
 			this.lblNote.MinimumSize = new System.Drawing.Size(365, 13);
 			this.lblNote.Name = "lblNote";
 			this.lblNote.Size = new System.Drawing.Size(365, 13);
-			this.lblNote.SkinControlType = NewSkins.ESkinControlType.LabelH5;
+			this.lblNote.SkinControlType = ESkinControlType.LabelH5;
 			this.lblNote.TabIndex = 5;
 			this.lblNote.Visible = false;
 			// 
@@ -638,34 +638,34 @@ namespace NewUIControls
 			switch (icon)
 			{
 				case MessageBoxExIcon.Asterisk:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgAsterisk;
+					pictureIcon.SkinControlType = ESkinControlType.MsgAsterisk;
 					break;
 				case MessageBoxExIcon.Error:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgError;
+					pictureIcon.SkinControlType = ESkinControlType.MsgError;
 					break;
 				case MessageBoxExIcon.Exclamation:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgExclamation;
+					pictureIcon.SkinControlType = ESkinControlType.MsgExclamation;
 					break;
 				case MessageBoxExIcon.Hand:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgHand;
+					pictureIcon.SkinControlType = ESkinControlType.MsgHand;
 					break;
 				case MessageBoxExIcon.Information:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgInformation;
+					pictureIcon.SkinControlType = ESkinControlType.MsgInformation;
 					break;
 				case MessageBoxExIcon.Question:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgQuestion;
+					pictureIcon.SkinControlType = ESkinControlType.MsgQuestion;
 					break;
 				case MessageBoxExIcon.Warning:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgWarning;
+					pictureIcon.SkinControlType = ESkinControlType.MsgWarning;
 					break;
 				case MessageBoxExIcon.Trash:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgTrash;
+					pictureIcon.SkinControlType = ESkinControlType.MsgTrash;
 					break;
 				case MessageBoxExIcon.Stop:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgStop;
+					pictureIcon.SkinControlType = ESkinControlType.MsgStop;
 					break;
 				case MessageBoxExIcon.None:
-					pictureIcon.SkinControlType = NewSkins.ESkinControlType.MsgNone;
+					pictureIcon.SkinControlType = ESkinControlType.MsgNone;
 					break;
 			}
 			this.advancedSkinManager.SetSkinForControl(pictureIcon);

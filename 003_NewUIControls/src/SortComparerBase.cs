@@ -4,17 +4,6 @@ using System.Windows.Forms;
 
 namespace NewUIControls {
 
-    /// <summary>
-    /// Specifies the postion of an entry in the sorted order of subitems in a ListView.
-    /// </summary>
-    public interface ISortComparer : IComparer
-    {
-      /// <summary>
-      /// Sort order.
-      /// </summary>
-        SortOrder SortOrder { get; set; }
-    }
-
 	/// <summary>
 	/// This class is a base class for sortable representation of an an item in a ListView control.
 	/// </summary>

@@ -6,11 +6,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 namespace NewUIControls {
-    public enum EDateFilter {
-        DaysAgo,
-        RenderDate
-    }
-
 	public class AdvancedListView : ListView {
 
 		#region Public Member Method

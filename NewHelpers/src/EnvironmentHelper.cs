@@ -14,6 +14,14 @@ namespace NewHelpers
         }
 
         /// <summary>
+        /// Any Windows NT; elsewhere the Windows APIs do not exist.
+        /// </summary>
+        internal static bool IsWindows
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+        }
+
+        /// <summary>
         /// Windows XP or Server 2003 (NT 5.1 and 5.2).
         /// </summary>
         public static bool IsWindowsXp

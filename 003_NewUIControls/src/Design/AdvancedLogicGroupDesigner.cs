@@ -1,6 +1,5 @@
 using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
-using NewHelpers.Win32;
 
 
 namespace NewUIControls.Design

@@ -477,7 +477,7 @@ namespace NewUIControls.Forms
             ValidateLine(line);
             GetProgressBar(line).Style = ProgressBarStyle.Marquee;
             GetLabelPersent(line).Visible = false;
-            if (line == EProgressLine.One && progressState == EProgressState.Indeterminate)
+            if (line == EProgressLine.One && progressState == EProgressState.NotDeterminated)
             {
                 CurrentState = TaskbarProgressBarState.Indeterminate;
             }

@@ -5,7 +5,7 @@ namespace NewUIControls.Helpers
 {
    public static class DrawingHelper
    {
-      public static Color GetGrayedColor(Color color)
+      public static Color GetGrayedColor(this Color color)
       {
          // The blue weight is 0.144, so the weights sum to 1.03 and pure white gives 262.65, which
          // is why the upper clamp is needed.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 
-using SystemFunctions.Resources;
 
 namespace NewUIControls.Helpers
 {

@@ -19,11 +19,11 @@ namespace NewUIControls.SkinComponents
         private Image _stateXImage;
         private Image _stateIImage;
 
-        protected override SkinSettings.ESkinControlType ControlType
+        protected override ESkinControlType ControlType
         {
             get
             {
-                return SkinSettings.ESkinControlType.CheckBox;
+                return ESkinControlType.CheckBox;
             }
         }
 

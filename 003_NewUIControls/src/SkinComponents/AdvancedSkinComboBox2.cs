@@ -1,5 +1,4 @@
 using System.Drawing;
-using NewUIControls.SkinSettings;
 
 namespace NewUIControls.SkinComponents
 {
@@ -35,7 +34,7 @@ namespace NewUIControls.SkinComponents
         /// Reports ComboBox2 so this subclass is treated as its own skin type instead of the base
         /// combo box.
         /// </summary>
-        protected override SkinSettings.ESkinControlType ControlType
+        protected override ESkinControlType ControlType
         {
             get
             {

@@ -21,11 +21,11 @@ namespace NewUIControls.SkinComponents
         /// Identifies this skin as a context menu strip; the menu strip subclass overrides this
         /// again.
         /// </summary>
-        protected override SkinSettings.ESkinControlType ControlType
+        protected override ESkinControlType ControlType
         {
             get
             {
-                return SkinSettings.ESkinControlType.MenuContextStrip;
+                return ESkinControlType.MenuContextStrip;
             }
         }
     }

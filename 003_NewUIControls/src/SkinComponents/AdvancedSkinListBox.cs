@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Wintellect.PowerCollections;
 using NewUIControls.Helpers;
 using NewUIControls.Properties;
-using ImageCache = NewHelpers.ImageCache;
 
 namespace NewUIControls.SkinComponents
 {

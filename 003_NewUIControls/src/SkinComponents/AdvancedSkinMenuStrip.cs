@@ -52,11 +52,11 @@ namespace NewUIControls.SkinComponents
             }
         }
 
-        protected override SkinSettings.ESkinControlType ControlType
+        protected override ESkinControlType ControlType
         {
             get
             {
-                return SkinSettings.ESkinControlType.MenuStrip;
+                return ESkinControlType.MenuStrip;
             }
         }
     }

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 using NewUIControls.SkinCommon;
-using NewUIControls.SkinSource;
 using Wintellect.PowerCollections;
 
 namespace NewUIControls.SkinRenderers {
@@ -307,12 +306,12 @@ namespace NewUIControls.SkinRenderers {
         /// <summary>
         /// Rewrites each anchored part's Start from its anchor and the source frame size, stored
         /// one-based. Example: size 40, End part of length 10 gives Start 31; a Middle part of
-        /// length 10 gives (20 - 5) + 1 = 16. Parts with Part None keep their Start.
+        /// length 10 gives (20 - 5) + 1 = 16. Custom parts keep their Start.
         /// </summary>
         private static void PrepareItems(IList<NotResizedItem> parts, Int32 currentSize) {
             for (Int32 i = 0; i < parts.Count; i++) {
                 NotResizedItem part = parts[i];
-                if (part.Part != ENotResizedPart.None) {
+                if (part.Part != ENotResizedPart.Custom) {
                     part.BeginInit();
                     Int32 newStart = 0;
                     switch (part.Part) {

@@ -15,10 +15,10 @@ namespace NewUIControls.SkinRenderers
       private EFlexMode _flexMode;
       private readonly int _index;
 
-      public ImageLinePart(int index, int size) : this(index, size, EImagePartResizeType.Normal, 1f, EFlexMode.BothSides) {}
+      public ImageLinePart(int index, int size) : this(index, size, EImagePartResizeType.FlexStretched, 1f, EFlexMode.Both) {}
 
       public ImageLinePart(int index, int size, EImagePartResizeType resizeType) : 
-         this(index, size, resizeType, 1f, EFlexMode.BothSides) {}
+         this(index, size, resizeType, 1f, EFlexMode.Both) {}
 
       public ImageLinePart(int index, int size, EImagePartResizeType resizeType, 
                            float flexWeight, EFlexMode flexMode)

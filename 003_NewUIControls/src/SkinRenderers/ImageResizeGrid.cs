@@ -61,9 +61,9 @@ namespace NewUIControls.SkinRenderers
 				// them.
 				if (prevEnd + 1 < item.Start)
 				{
-					destinationMarkupLine.Add(new ImageLinePart(++index, item.Start - prevEnd - 1, EImagePartResizeType.Resize));
+					destinationMarkupLine.Add(new ImageLinePart(++index, item.Start - prevEnd - 1, EImagePartResizeType.FlexStretched));
 				}
-				ImageLinePart addition = new ImageLinePart(++index, item.Length, EImagePartResizeType.NotResize);
+				ImageLinePart addition = new ImageLinePart(++index, item.Length, EImagePartResizeType.Fixed);
 				destinationMarkupLine.Add(addition);
 				prevEnd = item.End;
 			}
@@ -71,13 +71,13 @@ namespace NewUIControls.SkinRenderers
 			// items at all, the whole size is one stretchable part.
 			if (prevEnd < currentSize)
 			{
-				destinationMarkupLine.Add(new ImageLinePart(++index, currentSize - prevEnd, EImagePartResizeType.Resize));
+				destinationMarkupLine.Add(new ImageLinePart(++index, currentSize - prevEnd, EImagePartResizeType.FlexStretched));
 			}
 		}
 
 		/// <summary>
-		/// Throws when a fixed item starts or ends beyond the size, or does not start after the
-		/// previous fixed item's end. Items of any other part type are skipped.
+		/// Throws when a custom (fixed-start) item starts or ends beyond the size, or does not start after the
+		/// previous custom item's end. Items of any other part type are skipped.
 		/// </summary>
 		private static void CheckValidity(IList<NotResizedItem> parts, int size, Orientation orientation)
 		{
@@ -86,7 +86,7 @@ namespace NewUIControls.SkinRenderers
 			foreach (NotResizedItem item in parts)
 			{
 				index++;
-				if (item.Part == EImagePartResizeType.NotResize)
+				if (item.Part == ENotResizedPart.Custom)
 				{
 					if (item.Start > size)
 					{
