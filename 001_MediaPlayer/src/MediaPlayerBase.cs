@@ -62,8 +62,6 @@ namespace MediaPlayer
 		private readonly System.Timers.Timer _timerUpdatePosition;
 		
 		private IMediaPlayerVideo _video;
-		
-		private bool _disposed;
 
     	private bool _isInit;
     	private bool _isInitInternal;
@@ -578,9 +576,9 @@ namespace MediaPlayer
 			Dispose();
 		}
 
-		private void Dispose()
+		protected override void Dispose(bool disposing)
         {
-			if(Disposed)
+			if(IsDisposed)
 				return;
 
             // Close runs under the lock before DisposeInternal, so the media is closed before
@@ -590,15 +588,9 @@ namespace MediaPlayer
                 Close();
 				
 				DisposeInternal();
-				
-				_disposed = true;
             }
+			base.Dispose(disposing);
         }
-
-		public bool Disposed
-        {
-			get { return _disposed; }
-		}
 		
 		
 		protected virtual void DisposeInternal()
@@ -609,7 +601,7 @@ namespace MediaPlayer
 		{
 			// An invalid player never throws here, even after dispose, so it can still be read and
 			// closed.
-			if((Disposed)&&(IsValid))
+			if((IsDisposed)&&(IsValid))
                 throw new System.ObjectDisposedException(this.ToString(), "Can't access to the disposed object");
 		}
 		

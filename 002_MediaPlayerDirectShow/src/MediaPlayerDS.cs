@@ -14,7 +14,6 @@ namespace MediaPlayer.DirectShow
 
 	using NewHelpers.Helpers;
 	using NewHelpers.Logging;
-	using Utility;
 
 	#endregion
 
@@ -155,10 +154,10 @@ namespace MediaPlayer.DirectShow
 					// UserAbort is sent to the graph's own event sink before release, so anything
 					// waiting on graph events sees the graph end.
 					CastGraphBuilderToInterface<IMediaEventSink>().Notify(EventCode.UserAbort, IntPtr.Zero, IntPtr.Zero);
-					// Release repeats until the runtime callable wrapper's count reaches zero,
-					// pausing 10 ms between tries, so the COM graph is fully freed before the
-					// field is cleared.
-					int referenceCounter = Marshal.ReleaseComObject(_graphBuilder);
+					// For a COM graph, release repeats until the runtime callable wrapper's count
+					// reaches zero, pausing 10 ms between tries, so the graph is fully freed before
+					// the field is cleared. A graph that is not COM is only dropped.
+					int referenceCounter = Marshal.IsComObject(_graphBuilder) ? Marshal.ReleaseComObject(_graphBuilder) : 0;
 					while (referenceCounter > 0)
 					{
 						Thread.Sleep(10);
@@ -205,16 +204,16 @@ namespace MediaPlayer.DirectShow
 				}
 				catch (Exception ex)
 				{
-					OpenState = EOpenState.OpenError;
+					OpenState = EOpenState.Error;
 
 					throw new MediaItemLoadException(mediaItem, ex);
 				}
 
 				// A creator may return without throwing yet report failure; both paths set
-				// OpenError before throwing.
+				// Error before throwing.
 				if (!graphCreatorResult.IsSuccess)
 				{
-					OpenState = EOpenState.OpenError;
+					OpenState = EOpenState.Error;
 
 					throw new MediaItemLoadException(mediaItem);
 				}
@@ -249,7 +248,8 @@ namespace MediaPlayer.DirectShow
 				float scaled = (float)volume / 10.83F;
 				int attenuation = Convert.ToInt32(-0.0004 * Math.Pow(scaled, 4) + 0.1107 * Math.Pow(scaled, 3) - 11.334 * scaled * scaled + 525.95 * scaled - 10000);
 				
-				basicAudio.put_Volume(attenuation);
+				// The top of the range maps a little above 0, which IBasicAudio refuses.
+				basicAudio.put_Volume(Math.Min(attenuation, 0));
 			}
 		}
 
@@ -292,10 +292,10 @@ namespace MediaPlayer.DirectShow
 				{
 					switch (playState)
 					{
-						case EPlayState.Play:
+						case EPlayState.Playing:
 							MediaControl.Run();
 							break;
-						case EPlayState.Pause:
+						case EPlayState.Paused:
 							MediaControl.Pause();
 							break;
 						default:

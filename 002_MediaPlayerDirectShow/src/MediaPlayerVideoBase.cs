@@ -22,7 +22,7 @@ namespace MediaPlayer.DirectShow
 		/// supply the window handling.
 		/// </summary>
 		private Control _outputControl;
-		private EZoomMode _zoomMode = EZoomMode.Fix;
+		private EZoomMode _zoomMode = EZoomMode.Original;
 		private Point _sourceLocation;
 		private Size _sourceSize;
 		private bool _disposed;

@@ -5,7 +5,6 @@ namespace MediaPlayer.DirectShow
 	using System.Windows.Forms;
 
 	using DirectShowLib;
-	using NewHelpers.Exceptions;
 
 	/// <summary>
 	/// Class for Video Playback Managing.
@@ -135,16 +134,16 @@ namespace MediaPlayer.DirectShow
 
 			switch (ZoomMode)
 			{
-				case EZoomMode.Stretch:
+				case EZoomMode.Fit:
 					location.Width = OutputControl.Width;
 					location.Height = OutputControl.Height;
 					location.Location = new Point(0);
 					break;
 
-				// WithinBounds scales down only when the video is larger than the control, and
+				// FitIfBig scales down only when the video is larger than the control, and
 				// otherwise centres at native size. Example: 1280x720 in 640x480 gives 640x360 at
 				// y 60.
-				case EZoomMode.WithinBounds:
+				case EZoomMode.FitIfBig:
 					if ((OutputControl.Height < nativeHeight) || (OutputControl.Width < nativeWidth))
 					{
 						if (frameRatio < nativeRatio)
@@ -166,10 +165,10 @@ namespace MediaPlayer.DirectShow
 					location.Location = new Point((OutputControl.Width - location.Width) / 2, (OutputControl.Height - location.Height) / 2);
 					break;
 
-				case EZoomMode.Fix:
+				case EZoomMode.Original:
 					location.Width = nativeWidth;
 					location.Height = nativeHeight;
-					// Fix keeps the native size centred; a negative offset crops the video when
+					// Original keeps the native size centred; a negative offset crops the video when
 					// the control is smaller.
 					location.Location = new Point((OutputControl.Width - location.Width) / 2, (OutputControl.Height - location.Height) / 2);
 					break;

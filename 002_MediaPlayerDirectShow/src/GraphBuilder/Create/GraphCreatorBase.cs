@@ -119,7 +119,7 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create
                 throw new MediaItemAvailableException(mediaItem);
             // ContentType is tested as flags. Audio, Video or both pass, and an item with neither
             // is rejected.
-            if (0 == (mediaItem.ContentType & (EMediaType.Audio| EMediaType.Video)))
+            if (0 == (mediaItem.ContentType & (EContentType.Audio| EContentType.Video)))
                 throw new MediaItemNotSupportedException(mediaItem);            
         }
 
@@ -132,7 +132,7 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create
         {
             // Both results carry a null filter. Only the renderer type records whether the item
             // has video.
-            if (0==(mediaItem.ContentType & EMediaType.Video))
+            if (0==(mediaItem.ContentType & EContentType.Video))
                 return new Pair<EGraphVideoRenderer, IBaseFilter>(EGraphVideoRenderer.NoVideo, null);
 
             return new Pair<EGraphVideoRenderer, IBaseFilter>(EGraphVideoRenderer.Default, null);

@@ -27,7 +27,7 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create.Audio
             soundRenderer = FilterGraphTools.AddFilterByDevicePath(graphBuilder, "device:cm:{4EFE2452-168A-11D1-BC76-00C04FB9453B}\\Default MidiOut Device", "MIDI Renderer");
 			// The graph chain is source, then MIDI decoder, then MIDI renderer, linked by explicit
 			// first-pin connections.
-			IBaseFilter AudioDecoder = GetAudioDecoder(graphBuilder, EAudionType.MIDI);
+			IBaseFilter AudioDecoder = GetAudioDecoder(graphBuilder, EAudionType.Midi);
             
             //Render
             result = graphBuilder.AddFilter(soundRenderer, "Renderer");

@@ -29,7 +29,7 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create.Audio
             //Mpeg Splitter
             IBaseFilter MpegSplitter = FilterGraphTools.AddFilterFromClsid(graphBuilder, new Guid("336475D0-942A-11CE-A870-00AA002FEAB5"), "Mpeg1 Splitter");
             //Audio Decoder
-            IBaseFilter AudioDecoder = GetAudioDecoder(graphBuilder, EAudionType.MP3);
+            IBaseFilter AudioDecoder = GetAudioDecoder(graphBuilder, EAudionType.Mp3);
             
             //Sound Render
             result = graphBuilder.AddFilter(soundRenderer, "Renderer");

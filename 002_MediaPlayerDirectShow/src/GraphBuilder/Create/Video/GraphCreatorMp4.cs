@@ -3,7 +3,6 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create.Video
 	using System;
 	using DirectShowLib;
 	using MediaPlayer.Helpers;
-	using NewHelpers.Exceptions;
 
 	/// <summary>
 	/// Creates and manages mp4-file graph

@@ -21,5 +21,26 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create.Video
 			_videoRendererType = videoCreateResult.First;
 			_videoRenderer = videoCreateResult.Second;
 		}
+
+		/// <summary>
+		/// Adds the default video renderer when PreCreate supplied none and leaves the rest of the
+		/// graph to RenderFile; a failing HRESULT throws.
+		/// </summary>
+		protected override bool CreateGraph(IGraphBuilder graphBuilder, IMediaItem mediaItem)
+		{
+			int result;
+
+			if (_videoRenderer == null)
+			{
+				_videoRenderer = (IBaseFilter)new VideoRendererDefault();
+				result = graphBuilder.AddFilter(_videoRenderer, "Video Renderer");
+				DsError.ThrowExceptionForHR(result);
+			}
+
+			result = graphBuilder.RenderFile(mediaItem.Source, null);
+			DsError.ThrowExceptionForHR(result);
+
+			return true;
+		}
 	}
 }
