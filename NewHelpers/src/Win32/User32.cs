@@ -16,9 +16,12 @@ namespace NewHelpers
             return EnvironmentHelper.IsWindows ? NativeMethods.GetSystemMenu(hWnd, bRevert) : IntPtr.Zero;
         }
 
-        public static bool EnableMenuItem(IntPtr hMenu, uint uIDEnableItem, uint uEnable)
+        /// <summary>
+        /// The item's previous state, -1 when there is no such item.
+        /// </summary>
+        public static int EnableMenuItem(IntPtr hMenu, uint uIDEnableItem, uint uEnable)
         {
-            return EnvironmentHelper.IsWindows && NativeMethods.EnableMenuItem(hMenu, uIDEnableItem, uEnable);
+            return EnvironmentHelper.IsWindows ? NativeMethods.EnableMenuItem(hMenu, uIDEnableItem, uEnable) : -1;
         }
 
         public static int TrackPopupMenu(IntPtr hMenu, uint uFlags, short x, short y, int nReserved, IntPtr hWnd, ref Win32.RECT prcRect)
@@ -83,7 +86,7 @@ namespace NewHelpers
             public static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
 
             [DllImport("user32.dll")]
-            public static extern bool EnableMenuItem(IntPtr hMenu, uint uIDEnableItem, uint uEnable);
+            public static extern int EnableMenuItem(IntPtr hMenu, uint uIDEnableItem, uint uEnable);
 
             [DllImport("user32.dll")]
             public static extern int TrackPopupMenu(IntPtr hMenu, uint uFlags, int x, int y, int nReserved, IntPtr hWnd, ref Win32.RECT prcRect);
