@@ -201,9 +201,8 @@ namespace NewUIControls
 
         internal bool AddSubItem(AdvancedListItem subItem)
         {
-            // Set.Add returns false when the index is already tracked, so with this negation the
-            // item is appended to the flat list only when its global index was already present; a
-            // newly tracked index is recorded in the set but not added to the list.
+            // Set.Add returns true when the index is already tracked, so the item is appended to
+            // the flat list only the first time its global index is recorded.
             if (!_allItemsIndexes.Add(subItem.GlobalIndex))
             {
                 _allItemsList.Add(subItem);
@@ -781,8 +780,8 @@ namespace NewUIControls
 
                 if (addedItem != null)
                 {
-                    // Same negated test as in AddSubItem: the item reaches _allItemsList only when
-                    // Set.Add reports its global index as already present.
+                    // Same test as in AddSubItem: the item reaches _allItemsList only when its
+                    // global index is new to the set.
                     if (!_allItemsIndexes.Add(addedItem.GlobalIndex))
                     {
                         _allItemsList.Add(addedItem);
@@ -819,7 +818,7 @@ namespace NewUIControls
             if (newItem == null)
                 return;
 
-            // Uses the same negated Set.Add test as the ListChanged handler, so the AddingNew and
+            // Uses the same Set.Add test as the ListChanged handler, so the AddingNew and
             // ItemAdded paths treat an index the same way.
             if (!_allItemsIndexes.Add(newItem.GlobalIndex))
             {
@@ -945,8 +944,8 @@ namespace NewUIControls
                 {
                     foreach (AdvancedListItem child in item.SubItems)
                     {
-                        // Children go through the same negated Set.Add test, so whether a child
-                        // lands in the flat list follows the same rule as top-level items.
+                        // Children go through the same Set.Add test, so whether a child lands in
+                        // the flat list follows the same rule as top-level items.
                         if (!_allItemsIndexes.Add(child.GlobalIndex))
                         {
                             _allItemsList.Add(child);
@@ -1010,6 +1009,19 @@ namespace NewUIControls
             OnExpandStateChanging(e);
             if (!e.Cancel)
             {
+                var beforeArgs = new AdvancedListBoxCancelEventArgs(e.ExpandedItem);
+                if (e.ItemOperationType == ENodeOperationType.Collapsing)
+                {
+                    OnBeforeCollapse(beforeArgs);
+                }
+                else
+                {
+                    OnBeforeExpand(beforeArgs);
+                }
+                e.Cancel = beforeArgs.Cancel;
+            }
+            if (!e.Cancel)
+            {
                 if (e.ItemOperationType == ENodeOperationType.Collapsing)
                 {
                     // When a node collapses over the selected item, the walk up the parent chain
@@ -1049,6 +1061,14 @@ namespace NewUIControls
         void NewItemOnExpandStateChanged(object sender, AdvancedListNodeStateEventArgs e)
         {
             OnExpandStateChanged(e);
+            if (e.ItemOperationType == ENodeOperationType.Collapsing)
+            {
+                OnAfterCollapse(new AdvancedListItemEventArgs(e.ListItem));
+            }
+            else
+            {
+                OnAfterExpand(new AdvancedListItemEventArgs(e.ListItem));
+            }
             // A redraw happens only in tree mode and when the toggled item is itself visible,
             // because a change inside a collapsed branch cannot alter what is drawn.
             if (IsAllowTreeView && ((AdvancedListItem)sender).IsVisible)

@@ -12,11 +12,11 @@ namespace Wintellect.PowerCollections
         private readonly HashSet<T> _items = new HashSet<T>();
 
         /// <summary>
-        /// Adds the item; false when it was already in the set.
+        /// Adds the item; true when it was already in the set, as the callers test it.
         /// </summary>
         public bool Add(T item)
         {
-            return _items.Add(item);
+            return !_items.Add(item);
         }
 
         public bool Remove(T item)
