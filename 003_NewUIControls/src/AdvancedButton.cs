@@ -142,8 +142,8 @@ namespace NewUIControls
         }
 
         /// <summary>
-        /// When set, Space no longer clicks the button and ProcessDialogKey refuses keys that
-        /// include the Return bits, so the parent form does not see them.
+        /// When set, Space no longer clicks the button and ProcessDialogKey refuses Return, so the
+        /// parent form does not see it.
         /// </summary>
         [DefaultValue(false)]
         [Category("Additional appearance")]
@@ -2095,7 +2095,7 @@ namespace NewUIControls
         protected override bool ProcessDialogKey(Keys keyData)
         {
             // Returning false keeps the key from the form's accept-button handling.
-            if ((keyData & Keys.Return) != 0 && this.BlockDefaultKeyBehavior)
+            if ((keyData & Keys.KeyCode) == Keys.Return && this.BlockDefaultKeyBehavior)
                 return false;
             return base.ProcessDialogKey(keyData);
         }

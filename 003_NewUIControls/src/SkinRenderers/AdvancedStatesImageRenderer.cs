@@ -409,13 +409,12 @@ namespace NewUIControls.SkinRenderers {
                 Int32 stateImageHeight = source.Height;
                 Int32 from = (Int32)buttonState;
                 switch (buttonState) {
-                    // Disabled and Selected are mapped to one less than their enum value to find
-                    // their frame in the strip.
+                    // Disabled is the fourth frame in the strip and Selected the fifth.
                     case EButtonState.Disabled:
                         from = (Int32)EButtonState.Disabled - 1;
                         break;
                     case EButtonState.Selected:
-                        from = (Int32)EButtonState.Selected - 1;
+                        from = (Int32)EButtonState.Disabled;
                         break;
                 }
 
@@ -460,7 +459,7 @@ namespace NewUIControls.SkinRenderers {
                             from = (Int32)EButtonState.Disabled - 1;
                             break;
                         case EButtonState.Selected:
-                            from = (Int32)EButtonState.Selected - 1;
+                            from = (Int32)EButtonState.Disabled;
                             break;
                     }
 
