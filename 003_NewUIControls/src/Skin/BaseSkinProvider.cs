@@ -249,6 +249,8 @@ namespace NewUIControls.Skin
             // The close button's normal width is one fifth of the formClose strip width, with the
             // full strip height. For example, a 100 x 20 strip gives a 20 x 20 button.
             formHeader.BtnCloseNormalSize = new Size(BaseSkinResources.formClose.Width / 5, BaseSkinResources.formClose.Height);
+            formHeader.BackroundSkinPanel = OnGetFormHeaderBackground();
+            formHeader.BackroundSkinPanelInactive = OnGetFormHeaderBackgroundInactive();
             return formHeader;
         }
 

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Concurrent;
+using System.Drawing;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace NewUIControls.Tests
+{
+    /// <summary>
+    /// Runs the tests' Windows Forms work on one STA thread, as a program's UI thread would, and
+    /// shows, pumps and paints forms there (under Xvfb on Linux).
+    /// </summary>
+    public static class UiTestHelper
+    {
+        private static readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
+        private static Exception _loopError;
+
+        static UiTestHelper()
+        {
+            var thread = new Thread(() =>
+            {
+                Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+                Application.ThreadException += (sender, e) => _loopError = _loopError ?? e.Exception;
+                foreach (Action action in _work.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Runs the action on the UI thread and rethrows what it, or the message loop meanwhile,
+        /// throws; fails after a minute.
+        /// </summary>
+        public static void Run(Action action)
+        {
+            ExceptionDispatchInfo error = null;
+            var done = new ManualResetEventSlim();
+            _work.Add(() =>
+            {
+                try
+                {
+                    _loopError = null;
+                    action();
+                    if (_loopError != null)
+                    {
+                        throw new InvalidOperationException("The message loop threw.", _loopError);
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = ExceptionDispatchInfo.Capture(e);
+                }
+                finally
+                {
+                    done.Set();
+                }
+            });
+            if (!done.Wait(TimeSpan.FromMinutes(1)))
+            {
+                throw new TimeoutException("The UI thread did not finish in a minute.");
+            }
+            error?.Throw();
+        }
+
+        /// <summary>
+        /// Puts UIEnvironment back to the design mode it starts in; it offers no way back itself.
+        /// </summary>
+        public static void SetDesignMode()
+        {
+            typeof(UIEnvironment).GetField("_designMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        }
+
+        public static void Show(Form form)
+        {
+            form.Show();
+            DoEvents();
+        }
+
+        public static void DoEvents()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Calls a control's protected On... handler, as Windows Forms does when the window system
+        /// delivers that input or activation (Xvfb has no user and no window manager).
+        /// </summary>
+        public static void Raise(Control control, string handler, EventArgs args)
+        {
+            control.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null)
+                .Invoke(control, new object[] { args });
+        }
+
+        /// <summary>
+        /// What the screen shows of the control. Mono's DrawToBitmap paints the control alone,
+        /// without its children.
+        /// </summary>
+        public static Bitmap Capture(Control control)
+        {
+            Rectangle bounds = control.RectangleToScreen(control.ClientRectangle);
+            var bitmap = new Bitmap(bounds.Width, bounds.Height);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
+            }
+            return bitmap;
+        }
+
+        public static Bitmap Paint(Control control)
+        {
+            var bitmap = new Bitmap(Math.Max(1, control.Width), Math.Max(1, control.Height));
+            control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+            return bitmap;
+        }
+    }
+}
