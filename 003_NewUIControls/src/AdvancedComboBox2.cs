@@ -456,11 +456,9 @@ namespace NewUIControls
 				return _realCombo.DrawMode;
 			}
 			set {
-				// When the control is disabled and IsDrawModeModern is off, the requested mode is
-				// only stored and the inner box is not changed. OnEnabledChanged applies the
-				// stored mode only when IsDrawModeModern is on, so a mode set in this state stays
-				// pending.
-				if (Enabled || IsDrawModeModern) {
+				// While disabled in modern mode the inner box must stay Normal, so the requested
+				// mode is only stored, and OnEnabledChanged applies it on re-enable.
+				if (Enabled || !IsDrawModeModern) {
 					_realCombo.DrawMode = value;
 				}
 				else {
