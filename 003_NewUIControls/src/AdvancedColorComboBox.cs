@@ -322,7 +322,6 @@ namespace NewUIControls
 			{
 				g.FillRectangle(Brushes.AliceBlue, bounds);
 			}
-			g.Dispose();
 		}
 
 		private void DrawComboItem(Color color, Rectangle preparedBounds, Rectangle originalBounds, Graphics g,
