@@ -226,10 +226,7 @@ namespace NewUIControls
 				{
 					value = Maximum;
 				}
-				// This compares the stored bounds, not the incoming value, so it throws only when
-				// the bounds were already inverted, and a new maximum below the allowed minimum is
-				// accepted.
-				if ( _allowedMaximum < _allowedMinimum )
+				if ( value < _allowedMinimum )
 				{
 					throw new ArgumentOutOfRangeException( "value", "The allowed maximum value cannot be less then allowed minimum value" );
 				}
@@ -266,9 +263,7 @@ namespace NewUIControls
 				{
 					value = Minimum;
 				}
-				// As in AllowedMaximum, this checks the stored bounds rather than the incoming
-				// value.
-				if ( _allowedMinimum > _allowedMaximum )
+				if ( value > _allowedMaximum )
 				{
 					throw new ArgumentOutOfRangeException( "value", "The allowed minimum value cannot be greater then allowed maximum value" );
 				}

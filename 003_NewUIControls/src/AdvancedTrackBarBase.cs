@@ -389,9 +389,9 @@ namespace NewUIControls
 			set
 			{
 				if (_allowedMaximum == value) return;
-				if (_allowedMaximum > Maximum) value = Maximum;
+				if (value > Maximum) value = Maximum;
 
-				if (_allowedMaximum < _allowedMinimum)
+				if (value < _allowedMinimum)
 					throw new ArgumentOutOfRangeException("value", "The allowed maximum value cannot be less then allowed minimum value");
 				_allowedMaximum = value;
 				if (Value > _allowedMaximum)
@@ -419,8 +419,8 @@ namespace NewUIControls
 			set
 			{ 
 				if (_allowedMinimum == value) return;
-				if (_allowedMinimum < Minimum) value = Minimum;
-				if (_allowedMinimum > _allowedMaximum)
+				if (value < Minimum) value = Minimum;
+				if (value > _allowedMaximum)
 					throw new ArgumentOutOfRangeException("value", "The allowed minimum value cannot be greater then allowed maximum value");
 				_allowedMinimum = value;
 				if (Value < _allowedMinimum)
@@ -1129,7 +1129,8 @@ namespace NewUIControls
 		/// <summary>
 		/// Only AdvancedSkinTrackBar skins apply; others are ignored. Nullable skin settings are
 		/// copied only when present. Both renderers are held in init mode while images and sizes
-		/// change, and Height is set from the skin image sizes before the track is resized.
+		/// change, and the thickness across the track is set from the skin image sizes before the
+		/// track is resized.
 		/// </summary>
 		public void ApplySkin(AdvancedSkinControl skinControl)
 		{
@@ -1168,7 +1169,7 @@ namespace NewUIControls
 				}
 				else
 				{
-					Height = Math.Max(_trackBackgroundRenderer.StateSize.Width +
+					Width = Math.Max(_trackBackgroundRenderer.StateSize.Width +
 						TrackBackgroundPadding.Horizontal, _trackerRenderer.StateSize.Width);
 				}
 				UpdateTrackBackgroundSize();
