@@ -535,9 +535,9 @@ namespace NewUIControls
 				return false;
 			}
 			var visibleIndex = GetItemVisibleIndex(item);
-			// The upper bound is exclusive and theoretical, so a row only partly shown at the
-			// bottom still counts as visible here.
-			return (visibleIndex >= FirstVisibleIndex && visibleIndex < LastTheoreticallyVisibleIndex);
+			// The upper bound is the last row drawn, so a row only partly shown at the bottom still
+			// counts as visible here.
+			return (visibleIndex >= FirstVisibleIndex && visibleIndex <= LastTheoreticallyVisibleIndex);
 		}
 
 		/// <summary>
@@ -551,7 +551,7 @@ namespace NewUIControls
 				return false;
 			}
 			var visibleIndex = GetItemVisibleIndex(item);
-			return (visibleIndex >= FirstVisibleFullyIndex && visibleIndex < LastTheoreticallyVisibleFullyIndex);
+			return (visibleIndex >= FirstVisibleFullyIndex && visibleIndex <= LastTheoreticallyVisibleFullyIndex);
 		}
 
 		/// <summary>
