@@ -977,8 +977,10 @@ public abstract class AdvancedScrollBarBase : Control, ISupportInitialize, IAdva
             EndInit();
 
             // The layout limits are recomputed from the new button sizes, but the size the user
-            // set is kept.
+            // set is kept. The track and tracker images follow the new button sizes, as on resize.
             UpdateAllowedSize(true);
+            RefreshTrackerSize();
+            _trackAreaRenderer.FinalSize = TrackAreaSize;
         }
     }
 
