@@ -83,8 +83,6 @@ namespace NewUIControls
 				form.UpdateContent();
 				form.CheckLocation();
 				form.Display();
-				// DropDown is raised here and again in Display, so handlers run twice per Show.
-				OnDropDown(_parent, new EventArgs());
 			}
 
 			private void InitialyseForm()
@@ -293,6 +291,9 @@ namespace NewUIControls
 						mResizingPanel.Top = _advancedPopup._userControl.Height - 15;
 
 						mResizingPanel.Cursor = Cursors.SizeNWSE;
+						mResizingPanel.MouseDown += mResizingPanel_MouseDown;
+						mResizingPanel.MouseMove += mResizingPanel_MouseMove;
+						mResizingPanel.MouseUp += mResizingPanel_MouseUp;
 
 						mResizingPanel.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
 						mResizingPanel.Parent = this;
@@ -730,11 +731,11 @@ namespace NewUIControls
 					}
 
 
-					// Offsets were already added in ReLocate and are added again here.
+					// mNormalPos already holds the offsets, added in ReLocate.
 					mCurrentBounds.X = mNormalPos.X
-										 + (int)(kx * mControlSize.Width) + _advancedPopup.HorizontalOffset;
+										 + (int)(kx * mControlSize.Width);
 					mCurrentBounds.Y = mNormalPos.Y
-				   						+ (int)(ky * mControlSize.Height) + _advancedPopup.VerticalOffset;
+				   						+ (int)(ky * mControlSize.Height);
 					mCurrentBounds.Width = (int)(ksx * mControlSize.Width);
 					mCurrentBounds.Height = (int)(ksy * mControlSize.Height);
 					Bounds = mCurrentBounds;

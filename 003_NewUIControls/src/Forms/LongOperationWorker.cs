@@ -170,7 +170,8 @@ namespace NewUIControls.Forms
 		{
 			bool wasChanged = false;
 			// Each tick moves the shown total by _totalStep toward the target; the second check
-			// snaps to the target and stops the timer, so overshoot is never displayed.
+			// snaps to the target, shows the current value that came with it and stops the timer,
+			// so overshoot is never displayed.
 			if (_inertialTotalProgressNumeric > _totalProgressNumeric)
 			{
 				_totalProgressNumeric += _totalStep;
@@ -179,6 +180,7 @@ namespace NewUIControls.Forms
 			if (_inertialTotalProgressNumeric <= _totalProgressNumeric)
 			{
 				_totalProgressNumeric = _inertialTotalProgressNumeric;
+				_currentProgressNumeric = _inertialCurrentProgressNumeric;
 				_animationTotalTimer.Stop();
 				wasChanged = true;
 			}
@@ -364,6 +366,13 @@ namespace NewUIControls.Forms
 					_animationTotalTimer.Start();
 					_lastChangeTime = DateTime.Now;
 				}
+				else
+				{
+					// Only the total bar is animated: within the same total step the current value
+					// is shown at once.
+					_currentProgressNumeric = currentProgress;
+					InformAboutProgress();
+				}
 			}
 			else
 			{
@@ -458,8 +467,8 @@ namespace NewUIControls.Forms
 			// keep showing progress behind the message.
 			CurrentState = TaskbarProgressBarState.NoProgress;
 
-			// On error the result stays null, and the dialog still closes with OK, so callers see
-			// null for both failure and a null result.
+			// On error or abort the result stays null (a cancelled run has no e.Result to read), and
+			// the dialog still closes with OK, so callers see null for these and a null result.
 			if (e.Error != null)
 			{
 				new MessageBoxEx(e.Error.Message, MessageBoxButtons.OK)
@@ -468,7 +477,7 @@ namespace NewUIControls.Forms
 						ErrorCaption
 				}.ShowDialog();
 			}
-			else
+			else if (!e.Cancelled)
 			{
 				_operationResult = e.Result;
 			}

@@ -621,8 +621,9 @@ namespace NewUIControls.Forms
 
         /// <summary>
         /// Runs on the UI thread after the operation ends. After an error the message is shown and
-        /// the result stays null. DialogResult is OK on both paths, so callers can only tell the
-        /// outcome from the returned result.
+        /// the result stays null, as it does after an abort (a cancelled run has no e.Result).
+        /// DialogResult is OK on all paths, so callers can only tell the outcome from the returned
+        /// result.
         /// </summary>
         private void OperationCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -632,7 +633,7 @@ namespace NewUIControls.Forms
                 var errorCaption = new MessageBoxEx(e.Error.Message, MessageBoxButtons.OK) { Icon = MessageBoxExIcon.Error, Caption = ErrorCaption };
                 errorCaption.ShowDialog();
             }
-            else
+            else if (!e.Cancelled)
             {
                 _operationResult = e.Result;
             }

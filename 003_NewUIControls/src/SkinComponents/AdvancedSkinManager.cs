@@ -407,7 +407,7 @@ namespace NewUIControls.SkinComponents
         {
             IAdvancedSkinCollectionProvider provider = GetCurrentSkinProvider();
 
-            return provider != null && provider.IsReady && provider.SkinCollection.SkinElements.ContainsKey(skinControlType);
+            return provider != null && provider.IsReady && provider.SkinCollection.GetSkinElement(skinControlType) != null;
         }
 
         /// <summary>
