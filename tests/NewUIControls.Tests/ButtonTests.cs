@@ -108,6 +108,7 @@ namespace NewUIControls.Tests
                 {
                     var button = new AdvancedButton { Size = new Size(60, 30), Image = icon, ImageAligment = ContentAlignment.MiddleCenter };
                     form.Controls.Add(button);
+                    UiTestHelper.MoveCursorAway();
                     UiTestHelper.Show(form);
                     button.ApplySkin(SkinStrip.Button("ButtonTestsStrip", 40, 30));
                     switch (state)
@@ -129,7 +130,6 @@ namespace NewUIControls.Tests
 
                     using (Bitmap painted = UiTestHelper.Paint(button))
                     {
-                        Cursor.Position = Point.Empty;
                         Assert.Equal(SkinStrip.StateColors[frame].ToArgb(), painted.GetPixel(5, 15).ToArgb());
                         // A disabled button greys its image.
                         Assert.Equal(state != "Disabled", painted.GetPixel(30, 15).ToArgb() == Color.Magenta.ToArgb());
@@ -187,6 +187,7 @@ namespace NewUIControls.Tests
                     Assert.Equal(fontSize, button.CaptionFont.Size);
                     Assert.Equal(fontStyle, button.CaptionFont.Style);
                     Assert.Same(twoLineImage ? twoLine : oneLine, button.Image);
+                    Cursor.Position = button.PointToScreen(new Point(60, 50));
                     using (Bitmap painted = UiTestHelper.Paint(button))
                     {
                         Assert.Equal(Color.Red.ToArgb(), painted.GetPixel(5, 20).ToArgb());

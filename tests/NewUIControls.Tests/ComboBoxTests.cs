@@ -22,6 +22,7 @@ namespace NewUIControls.Tests
                     var combo = new AdvancedComboBox();
                     combo.Items.AddRange(new object[] { "a", LongItem, "c" });
                     form.Controls.Add(combo);
+                    UiTestHelper.MoveCursorAway();
                     UiTestHelper.Show(form);
                     var skin = new AdvancedSkinComboBox { ControlName = "ComboBoxTestsStrip" };
                     skin.DropDownButton.DefaultSkinImage = SkinStrip.Make(16, 21, SkinStrip.StateColors);

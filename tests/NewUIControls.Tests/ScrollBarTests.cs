@@ -52,6 +52,7 @@ namespace NewUIControls.Tests
                     bar.Size = vertical ? new Size(17, 217) : new Size(217, 17);
                     bar.ApplySkin(Skin(vertical));
                     form.Controls.Add(bar);
+                    UiTestHelper.MoveCursorAway();
                     UiTestHelper.Show(form);
                     int changes = 0;
                     bar.ValueChanged += (s, e) => changes++;
@@ -81,7 +82,6 @@ namespace NewUIControls.Tests
                     Mouse(bar, "OnMouseDown", 170, vertical);
                     Mouse(bar, "OnMouseMove", 50, vertical);
                     Mouse(bar, "OnMouseUp", 50, vertical);
-                    Cursor.Position = Point.Empty;
 
                     Assert.Equal(2, bar.Value);
                     Assert.Equal(7, changes);

@@ -38,6 +38,7 @@ namespace NewUIControls.Tests
                     skin.TextBackgroundRenderer.DefaultSkinImage = SkinStrip.Make(180, 30, Color.White, Color.White, Color.White, Color.White, Color.White);
                     slider.ApplySkin(skin);
                     form.Controls.Add(slider);
+                    UiTestHelper.MoveCursorAway();
                     UiTestHelper.Show(form);
                     var events = new List<string>();
                     slider.SelectedIndexChanging += (s, e) => events.Add(e.OldIndex + ">" + e.NewIndex);

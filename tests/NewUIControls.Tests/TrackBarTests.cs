@@ -39,6 +39,7 @@ namespace NewUIControls.Tests
                     bar.Size = vertical ? new Size(30, 200) : new Size(200, 30);
                     ((IAdvancedControl)bar).ApplySkin(Skin(vertical));
                     form.Controls.Add(bar);
+                    UiTestHelper.MoveCursorAway();
                     UiTestHelper.Show(form);
                     dynamic track = bar;
                     int changes = 0;

@@ -82,6 +82,15 @@ namespace NewUIControls.Tests
             DoEvents();
         }
 
+        /// <summary>
+        /// Puts the pointer above and left of where new forms are cascaded from, so a form shown
+        /// next gets no hover from it: controls read the pointer as they paint.
+        /// </summary>
+        public static void MoveCursorAway()
+        {
+            Cursor.Position = new Point(10, 10);
+        }
+
         public static void DoEvents()
         {
             for (int i = 0; i < 5; i++)
