@@ -42,10 +42,10 @@ namespace NewUIControls.Tests
     {
         private class KeyedButton : AdvancedButton
         {
-            public bool Key(Keys key)
+            public void Key(Keys key)
             {
                 OnKeyDown(new KeyEventArgs(key));
-                return ProcessDialogKey(key);
+                ProcessDialogKey(key);
             }
         }
 
@@ -77,8 +77,8 @@ namespace NewUIControls.Tests
         }
 
         [Theory]
-        [InlineData(false, false)]
-        [InlineData(true, true)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
         public void PerformClickIsIgnoredWhileDisabledOrHidden(bool enabled, bool visible)
         {
             UiTestHelper.Run(() =>
@@ -87,7 +87,8 @@ namespace NewUIControls.Tests
                 int clicks = 0;
                 button.Click += (s, e) => clicks++;
                 button.PerformClick();
-                Assert.Equal(enabled && visible ? 1 : 0, clicks);
+                Assert.Equal(0, clicks);
+                Assert.False(button.Selected);
             });
         }
 
