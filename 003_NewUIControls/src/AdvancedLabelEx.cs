@@ -89,9 +89,10 @@ namespace NewUIControls
 
         public AdvancedLabelEx()
         {
-            // Skinning stays off unless turned on explicitly, matching the DefaultValue(false) on
-            // IsSkinAllowed.
+            // Skinning stays off unless turned on explicitly, and the skin looked up is LabelEx,
+            // matching the DefaultValue attributes on IsSkinAllowed and SkinControlType.
             _isSkinAllowed = false;
+            SkinControlType = ESkinControlType.LabelEx;
             _advancedImageRenderer = new AdvancedImageRenderer();
             _advancedImageRenderer.RaisedForceRedraw += new EventHandler(AdvancedImageRendererOnRaisedForceRedraw);
             // The renderer must know the target size before the first paint; OnResize keeps it in

@@ -1068,14 +1068,14 @@ namespace NewUIControls {
 				return;
 			}
 
-			// Mouse moved with the left button released while a grip was held: drop the grip and
-			// apply the final position once.
+			// Mouse moved with the left button released while a grip was held: apply the final
+			// position once, then drop the grip.
 			if ((e.Button & MouseButtons.Left) == 0) {
-				//reset
-				_gripedArea = GripedArea.Empty;
-
 				//still need to check Bounds for resizers sizes
 				UpdateResizePosition(e, true);
+
+				//reset
+				_gripedArea = GripedArea.Empty;
 				return;
 			}
 
@@ -1315,11 +1315,11 @@ namespace NewUIControls {
 			base.OnMouseUp(e);
 
 			if (this.AllowResize != EAllowResize.None && (e.Button & MouseButtons.Left) != 0) {
-				//release what the grip is
-				_gripedArea = GripedArea.Empty;
-
 				//still need to check Bounds for resizers sizes
 				UpdateResizePosition(e, true);
+
+				//release what the grip is
+				_gripedArea = GripedArea.Empty;
 				// Re-running mouse-move with the grip cleared refreshes the cursor for the current
 				// pointer location.
 				this.OnMouseMove(e);

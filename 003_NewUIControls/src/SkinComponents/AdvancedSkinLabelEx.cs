@@ -4,8 +4,7 @@ using NewUIControls.SkinRenderers;
 
 namespace NewUIControls.SkinComponents {
     /// <summary>
-    /// Extended label skin with an image renderer and background options; it reports itself as
-    /// PanelPictureEx.
+    /// Extended label skin with an image renderer and background options.
     /// </summary>
     public class AdvancedSkinLabelEx : AdvancedSkinLabel {
         AdvancedImageRenderer _imageRenderer = new AdvancedImageRenderer();
@@ -47,7 +46,7 @@ namespace NewUIControls.SkinComponents {
         /// ControlName.
         /// </summary>
         protected override ESkinControlType ControlType {
-            get { return ESkinControlType.PanelPictureEx; }
+            get { return ESkinControlType.LabelEx; }
         }
 
         public bool FullOpaque {
