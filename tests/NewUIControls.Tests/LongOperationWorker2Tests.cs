@@ -23,6 +23,7 @@ namespace NewUIControls.Tests
                 {
                     var args = (LongOperationWorkerArgs2)e.Argument;
                     IProgressHandler handler = args.Owner;
+                    LongOperationWorkerTests.WaitUntilBound(args.Owner);
                     handler.SetProgressCaption(EProgressLine.One, "Files:");
                     handler.SetMessage(EProgressLine.One, "notes.txt");
                     handler.SetProgress(EProgressLine.One, 3, 8);
@@ -52,6 +53,7 @@ namespace NewUIControls.Tests
                 object result = LongOperationWorker2.DoOperation("Copying", (sender, e) =>
                 {
                     LongOperationWorker2 owner = ((LongOperationWorkerArgs2)e.Argument).Owner;
+                    LongOperationWorkerTests.WaitUntilBound(owner);
                     e.Result = owner.InvokeDelegate(new Func<bool>(() => Part(owner, "pbSecond").Visible)) + " ";
                     try
                     {

@@ -29,6 +29,16 @@ namespace NewUIControls.Tests
         }
 
         /// <summary>
+        /// Called by work that uses its dialog: waits until the dialog's window belongs to the UI
+        /// thread. Mono raises Load, which starts the work, while it still creates that window, and
+        /// until it is done InvokeRequired says false, so the dialog's calls would run on the worker.
+        /// </summary>
+        internal static void WaitUntilBound(Control dialog)
+        {
+            SpinWait.SpinUntil(() => dialog.InvokeRequired, 5000);
+        }
+
+        /// <summary>
         /// Work that runs until it is cancelled or half a second has passed, then returns "done".
         /// </summary>
         internal static void WorkUntilCancelled(object sender, DoWorkEventArgs e)
@@ -76,6 +86,7 @@ namespace NewUIControls.Tests
                 {
                     var args = (WorkerArgs)e.Argument;
                     LongOperationWorker owner = args.Owner;
+                    WaitUntilBound(owner);
                     owner.SendProgress(1, 4, 3, 6);
                     owner.SendMessageTotal("Copying files");
                     owner.SendMessageCurrent("notes.txt");
@@ -102,6 +113,7 @@ namespace NewUIControls.Tests
                 object result = LongOperationWorker.DoOperation("Copying", (sender, e) =>
                 {
                     LongOperationWorker owner = ((WorkerArgs)e.Argument).Owner;
+                    WaitUntilBound(owner);
                     owner.IsShowAnimation = isShowAnimation;
                     ((BackgroundWorker)sender).ReportProgress(progress);
                     // The report reaches the dialog some time after this call returns.

@@ -5,6 +5,9 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
+using Xunit.Sdk;
+
+[assembly: NewUIControls.Tests.UiTestHelper.UiThreadFirst]
 
 namespace NewUIControls.Tests
 {
@@ -14,16 +17,27 @@ namespace NewUIControls.Tests
     /// </summary>
     public static class UiTestHelper
     {
-        private static readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
+        private static BlockingCollection<Action> _work = StartThread();
+        [ThreadStatic]
         private static Exception _loopError;
 
-        static UiTestHelper()
+        /// <summary>
+        /// Starts a UI thread that runs what is added to the returned queue.
+        /// </summary>
+        private static BlockingCollection<Action> StartThread()
         {
+            var work = new BlockingCollection<Action>();
+            var started = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
+                // Mono hands the work of every WindowsFormsSynchronizationContext (BackgroundWorker's
+                // events too) to the thread that made the process's first control, so the first UI
+                // thread makes it here, before any test can make one on its own thread.
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                started.Set();
                 Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
                 Application.ThreadException += (sender, e) => _loopError = _loopError ?? e.Exception;
-                foreach (Action action in _work.GetConsumingEnumerable())
+                foreach (Action action in work.GetConsumingEnumerable())
                 {
                     action();
                 }
@@ -31,11 +45,27 @@ namespace NewUIControls.Tests
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
+            started.Wait();
+            return work;
+        }
+
+        /// <summary>
+        /// Starts the UI thread and puts the pointer away before each test: some tests make their
+        /// controls before they call Run, and a pointer left over a form changes what it paints.
+        /// </summary>
+        [AttributeUsage(AttributeTargets.Assembly)]
+        internal sealed class UiThreadFirstAttribute : BeforeAfterTestAttribute
+        {
+            public override void Before(MethodInfo methodUnderTest)
+            {
+                Run(MoveCursorAway);
+            }
         }
 
         /// <summary>
         /// Runs the action on the UI thread and rethrows what it, or the message loop meanwhile,
-        /// throws; fails after a minute.
+        /// throws; fails after a minute, and then leaves that thread to the action and starts a new
+        /// one for the tests after it.
         /// </summary>
         public static void Run(Action action)
         {
@@ -63,6 +93,8 @@ namespace NewUIControls.Tests
             });
             if (!done.Wait(TimeSpan.FromMinutes(1)))
             {
+                _work.CompleteAdding();
+                _work = StartThread();
                 throw new TimeoutException("The UI thread did not finish in a minute.");
             }
             error?.Throw();
