@@ -731,7 +731,7 @@ namespace NewUIControls
 			//The trackbar is being grapped - using the mouse left click
 			else if ( _isGriped )
 			{
-				// Pushed while the left button is held, Hot while still grabbed after it is
+				// MouseDown while the left button is held, MouseOver while still grabbed after it is
 				// released.
 				state = MouseButtons == MouseButtons.Left ? EButtonState.MouseDown : EButtonState.MouseOver;
 			}
