@@ -125,6 +125,7 @@ namespace MediaPlayer.DirectShow
 			// Read the default video size ( we know that BasicVideo is valid )
 			_basicVideo.get_VideoWidth(out var nativeWidth);
 			_basicVideo.get_VideoHeight(out var nativeHeight);
+			SourceSize = new Size(nativeWidth, nativeHeight);
 			// A zero native height gives an infinite or NaN ratio.
 			var nativeRatio = (float)nativeWidth / (float)nativeHeight;
 

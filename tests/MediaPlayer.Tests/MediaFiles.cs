@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using NAudio.Wave;
 
 namespace MediaPlayer.Tests
 {
@@ -29,6 +30,23 @@ namespace MediaPlayer.Tests
         {
             var path = Path.Combine(Folder, name);
             File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>
+        /// A 22050 Hz mono 16-bit WAV of 250 ms tone bursts, each followed by 200 ms of silence.
+        /// </summary>
+        public string WriteBursts(string name, int bursts, int frequency)
+        {
+            var path = Path.Combine(Folder, name);
+            using (var writer = new WaveFileWriter(path, new WaveFormat(22050, 16, 1)))
+            {
+                for (var i = 0; i < bursts * 9922; i++)
+                {
+                    var t = i % 9922;
+                    writer.WriteSample(t < 5512 ? 0.37f * (float)Math.Sin(2 * Math.PI * frequency * t / 22050) : 0f);
+                }
+            }
             return path;
         }
 

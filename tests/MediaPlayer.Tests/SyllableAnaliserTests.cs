@@ -41,6 +41,27 @@ namespace MediaPlayer.Tests
         }
 
         [Fact]
+        public void AWavThatTheMp3ReaderAcceptsIsSplitAndTaggedAsAWav()
+        {
+            using (var files = new MediaFiles())
+            {
+                // 1560 Hz bursts hold bytes that NAudio's MP3 reader takes for a frame.
+                var path = files.WriteBursts("bursts.wav", 5, 1560);
+                var analiser = new SyllableAnaliser(new AnalyzerParameter(300, 0, 0, 50, 0.045f));
+                var spans = analiser.Start(new[] { path })[0].Syllables;
+                Assert.Single(spans);
+                Assert.InRange(spans[0].End, 1950, 2150);
+
+                var helper = new AudioTagHelper();
+                helper.Change(path, spans);
+
+                Assert.True(FileFormatHelper.IsWavFile1(path));
+                Assert.Equal(spans[0].End, helper.Load(path)[0].End);
+                Assert.Single(analiser.Start(new[] { path })[0].Syllables);
+            }
+        }
+
+        [Fact]
         public void PaddingStaysWithinTheFile()
         {
             var result = new SyllableAnaliser().Start(new[] { Path.GetFullPath(MediaFiles.Wav) });

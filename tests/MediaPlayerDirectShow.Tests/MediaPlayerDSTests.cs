@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -143,6 +144,7 @@ namespace MediaPlayer.DirectShow.Tests
 				player.Video.ZoomMode = mode;
 				player.Window.GetWindowPosition(out int l, out int t, out int w, out int h);
 				Assert.Equal(new[] { left, top, videoWidth, videoHeight }, new[] { l, t, w, h });
+				Assert.Equal(new Size(160, 90), player.Video.SourceSize);
 			}
 		}
 

@@ -39,8 +39,8 @@ namespace MediaPlayer.SplitAudio
         private const String ErrorTag = "Error";
 
         /// <summary>
-        /// Tries MP3/ID3v2 first, then WAV/RIFF INFO; failure of both throws
-        /// WrongFormatOrCorruptedFile.
+        /// Tries MP3/ID3v2 first, unless the file is a RIFF/WAVE one, then WAV/RIFF INFO; failure
+        /// of both throws WrongFormatOrCorruptedFile.
         /// </summary>
         private static FileInfo GetTag(String fileName)
         {
@@ -48,24 +48,25 @@ namespace MediaPlayer.SplitAudio
             {
                 // The file is disposed on return, yet the returned FileInfo still holds it and may
                 // later Save through it.
-                using(var f = File.Create(fileName, "audio/mp3",ReadStyle.Average))
+                if (!FileFormatHelper.IsWavFile1(fileName))
+                    using(var f = File.Create(fileName, "audio/mp3",ReadStyle.Average))
+                    {
+                        return new FileInfo(f, f.GetTag(TagTypes.Id3v2));
+                    }
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
+                using (var f = File.Create(fileName, "audio/wav", ReadStyle.Average))
                 {
-                    return new FileInfo(f, f.GetTag(TagTypes.Id3v2));
+                    return new FileInfo(f, f.GetTag(TagTypes.RiffInfo));
                 }
             }
             catch (Exception)
             {
-                try
-                {
-                    using (var f = File.Create(fileName, "audio/wav", ReadStyle.Average))
-                    {
-                        return new FileInfo(f, f.GetTag(TagTypes.RiffInfo));
-                    }
-                }
-                catch (Exception)
-                {
-                    throw new WrongFormatOrCorruptedFile("File contents mismatch expansion", null, fileName);
-                }
+                throw new WrongFormatOrCorruptedFile("File contents mismatch expansion", null, fileName);
             }
         }
         public void Change(String fileName, List<SyllableDuration> syllables)

@@ -6,14 +6,15 @@ namespace MediaPlayer.SplitAudio
     class WaveLoader
     {
         /// <summary>
-        /// Tries MP3 first, then WAV; any MP3 failure is swallowed and only a WAV failure is
-        /// reported as unsupported.
+        /// Tries MP3 first, unless the file is a RIFF/WAVE one, then WAV; any MP3 failure is
+        /// swallowed and only a WAV failure is reported as unsupported.
         /// </summary>
         public WaveChannel32 LoadWave(string fileName)
         {
             try
             {
-                return new WaveChannel32(new Mp3FileReader(fileName, format => new NLayerFrameDecompressor(format)));
+                if (!FileFormatHelper.IsWavFile1(fileName))
+                    return new WaveChannel32(new Mp3FileReader(fileName, format => new NLayerFrameDecompressor(format)));
             }
             catch (Exception)
             {
