@@ -70,7 +70,6 @@ namespace NewUIControls
             _realNud.Name = "_realNud";
             _realNud.Size = new System.Drawing.Size(145, 20);
             _realNud.TabIndex = 0;
-            _realNud.Leave += RealNudLeave;
             // 
             // _upButton
             // 

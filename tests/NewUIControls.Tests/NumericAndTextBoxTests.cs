@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -75,6 +77,40 @@ namespace NewUIControls.Tests
 
                     Assert.True(held >= 2, "one step on the press and at least one repeat 500 ms later, got " + held);
                     Assert.Equal(held, upDown.Value);
+                }
+            });
+        }
+
+        [Fact]
+        public void LeavingTheBoxKeepsWhatWasTyped()
+        {
+            UiTestHelper.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    var upDown = new AdvancedNumericUpDown { Value = 40 };
+                    var other = new TextBox { Top = 40 };
+                    form.Controls.AddRange(new Control[] { upDown, other });
+                    UiTestHelper.Show(form);
+                    var typing = upDown.Controls.OfType<NumericUpDown>().Single().Controls.OfType<TextBox>().Single();
+                    var shown = new List<string>();
+
+                    foreach (string typed in new[] { "abc", "250", "35", "7" })
+                    {
+                        typing.Focus();
+                        typing.SelectAll();
+                        foreach (char key in typed)
+                        {
+                            // WM_CHAR, as a key typed over the selection arrives
+                            var message = Message.Create(typing.Handle, 0x0102, (IntPtr)key, IntPtr.Zero);
+                            typeof(TextBox).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(typing, new object[] { message });
+                        }
+                        other.Focus();
+                        UiTestHelper.DoEvents();
+                        shown.Add(typing.Text);
+                    }
+
+                    Assert.Equal(new[] { "40", "100", "35", "7" }, shown);
                 }
             });
         }
