@@ -171,7 +171,7 @@ namespace NewUIControls {
                                 EnsureVisible(LastKeyboardItem, step < 0);
                             }
                             else {
-                                keyboardedItem.Select(true);
+                                keyboardedItem.Select(true, true);
                                 LastActiveItem = keyboardedItem;
                                 EnsureVisible(LastActiveItem, step < 0);
                             }

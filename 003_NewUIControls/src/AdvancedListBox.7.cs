@@ -367,7 +367,7 @@ namespace NewUIControls
         /// </summary>
         private void ChangeSelectionForItems(ICollection<AdvancedListItem> items, bool select, bool resetOldSelection)
         {
-            if (items.Count > 0 && SelectionMode == SelectionMode.None)
+            if (select && items.Count > 0 && SelectionMode == SelectionMode.None)
             {
                 throw new ArgumentException("ListBox doesn't support selecting in SelectionMode:" + SelectionMode);
             }

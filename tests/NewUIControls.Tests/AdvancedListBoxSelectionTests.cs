@@ -85,6 +85,7 @@ namespace NewUIControls.Tests
                 {
                     list.SelectionMode = SelectionMode.None;
                     Assert.Throws(exception, () => list.SelectItem(list.Items[0]));
+                    list.UnselectAll();
                 }
                 else
                 {
@@ -109,6 +110,20 @@ namespace NewUIControls.Tests
 
                 Assert.Equal(selected, TestListBox.Texts(list.SelectedItems));
             }, "a", "b", "c", "d");
+        }
+
+        [Fact]
+        public void InMultiExtendedModeAnArrowKeyMovesTheSelection()
+        {
+            TestListBox.Run(list =>
+            {
+                list.SelectionMode = SelectionMode.MultiExtended;
+                list.Click(TestListBox.Row(2));
+
+                list.Key(Keys.Down);
+
+                Assert.Equal("Dora", TestListBox.Texts(list.SelectedItems));
+            }, "Anna", "Bert", "Carl", "Dora");
         }
 
         [Theory]
