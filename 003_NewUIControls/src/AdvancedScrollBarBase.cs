@@ -817,10 +817,10 @@ public abstract class AdvancedScrollBarBase : Control, ISupportInitialize, IAdva
             {
                 if (_scrollBarHitAreaState != EButtonState.MouseDown)
                 {
-                    // Each wheel notch moves by one LargeChange in the direction of the wheel
-                    // delta's sign, however large the delta is. Wheel input is ignored while
-                    // dragging or holding.
-                    PerformLargeChange(Math.Sign(e.Delta));
+                    // Each wheel notch moves by one LargeChange against the wheel delta's sign
+                    // (wheel up scrolls up), however large the delta is. Wheel input is ignored
+                    // while dragging or holding.
+                    PerformLargeChange(Math.Sign(-e.Delta));
                 }
             }
         }

@@ -69,7 +69,7 @@ namespace NewUIControls.Tests
                     bar.PerformSmallChange(1);
                     bar.PerformLargeChange(-1);
                     Assert.Equal(1, bar.Value);
-                    Mouse(bar, "OnMouseWheel", 100, vertical, 120);
+                    Mouse(bar, "OnMouseWheel", 100, vertical, -120);
                     Assert.Equal(6, bar.Value);
                     foreach (int along in new[] { 208, 190 })
                     {
