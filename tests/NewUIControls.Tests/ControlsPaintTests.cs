@@ -32,6 +32,34 @@ namespace NewUIControls.Tests
             });
         }
 
+        [Fact]
+        public void ARendererWithoutAnImagePaintsTheListsCheckBoxesAndAnUnskinnedTrackBar()
+        {
+            UiTestHelper.Run(() =>
+            {
+                UIEnvironment.SetRunningMode();
+                using (var form = new Form { Size = new Size(320, 240) })
+                using (var bar = new AdvancedTrackBar { Size = new Size(150, 60) })
+                {
+                    var list = new AdvancedListBox { Size = new Size(200, 100), IsShowCheckBoxes = true };
+                    form.Controls.Add(list);
+                    list.Items.Add(new AdvancedListItem("a"));
+                    AdvancedSkinManager.ApplySkinForItem(list);
+                    UiTestHelper.Show(form);
+
+                    Assert.NotEqual(0, list.GetVisibleRectangleOfCheckBox(list.Items[0]).Width);
+                    using (var bitmap = new Bitmap(200, 100))
+                    using (Graphics graphics = Graphics.FromImage(bitmap))
+                    {
+                        foreach (Control control in new Control[] { bar, list })
+                        {
+                            UiTestHelper.Raise(control, "OnPaint", new PaintEventArgs(graphics, control.ClientRectangle));
+                        }
+                    }
+                }
+            });
+        }
+
         private static void ShowSkinAndPaint(Type type)
         {
             object created = Activator.CreateInstance(type);

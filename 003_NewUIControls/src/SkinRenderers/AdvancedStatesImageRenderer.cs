@@ -26,7 +26,7 @@ namespace NewUIControls.SkinRenderers {
 
         private ENotResizedSource _notResizedSource;
 
-        private Size _finalSize;
+        private Size _finalSize = new Size(1, 1);
 
         private bool _isInit;
         private bool _isDisposed;
