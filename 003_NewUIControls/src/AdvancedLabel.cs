@@ -451,13 +451,17 @@ namespace NewUIControls
 
                 #region Paint text shadow
 
-                // The shadow is drawn only while enabled, before the text so the text sits on top;
-                // a shadow error is logged and the text is still drawn.
+                // The shadow is drawn only while enabled, before the text so the text sits on top,
+                // in the text's font (with its size offset); a shadow error is logged and the text
+                // is still drawn.
                 if (textShadow != null && textShadow.UseShadow && Enabled)
                 {
                     try
                     {
-                        textShadow.DrawShadow(e.Graphics, Text, Font, labelRect, format);
+                        using (var tempFont = FontSizeOffset != 0 ? new Font(Font.FontFamily, Font.Size + FontSizeOffset, Font.Style) : null)
+                        {
+                            textShadow.DrawShadow(e.Graphics, Text, tempFont ?? Font, labelRect, format);
+                        }
                     }
                     catch (Exception ex)
                     {

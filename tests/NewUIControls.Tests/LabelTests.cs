@@ -90,6 +90,26 @@ namespace NewUIControls.Tests
         }
 
         [Fact]
+        public void TheShadowIsDrawnInTheOffsetFontOfTheText()
+        {
+            Bitmap painted = ShowSkinned(new AdvancedLabel(), RedShadowSkin(), l => l.FontSizeOffset = 6);
+
+            Func<Color, int> right = color =>
+            {
+                int last = -1;
+                for (int x = 0; x < painted.Width; x++)
+                {
+                    if (TestImages.Count(painted, color, new Rectangle(x, 0, 1, painted.Height)) > 0)
+                    {
+                        last = x;
+                    }
+                }
+                return last;
+            };
+            Assert.InRange(right(Color.Red) - right(Color.Blue), 1, 5);
+        }
+
+        [Fact]
         public void ADisabledLabelDrawsInItsDisabledColourWithoutShadow()
         {
             Bitmap painted = ShowSkinned(new AdvancedLabel(), RedShadowSkin(), l => l.Enabled = false);
