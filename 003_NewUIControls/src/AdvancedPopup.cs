@@ -56,13 +56,16 @@ namespace NewUIControls
 			}
 			#endregion
 
-			#region Destructor
-			~AdvancedPopup()
+			#region Dispose
+			// The form is disposed with the popup, not from the finalizer thread, where it may
+			// already be finalized itself.
+			protected override void Dispose(bool disposing)
 			{
-				if (_form != null)
+				if (disposing && _form != null)
 				{
 					_form.Dispose();
 				}
+				base.Dispose(disposing);
 			} 
 			#endregion
 

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -61,6 +62,31 @@ namespace NewUIControls.Tests
                 popup.HorizontalOffset = 5;
                 popup.DropDown += (sender, e) => dropDowns++;
                 popup.DropDownClosed += (sender, e) => closes++;
+            });
+        }
+
+        [Fact]
+        public void AKeptFormIsLeftByTheFinalizerAndDisposedWithThePopup()
+        {
+            UiTestHelper.Run(() =>
+            {
+                UIEnvironment.SetRunningMode();
+                using (var form = new Form())
+                {
+                    var button = new AdvancedButton();
+                    form.Controls.Add(button);
+                    UiTestHelper.Show(form);
+                    var popup = new AdvancedPopup(true, new Panel(), button);
+                    popup.Show();
+                    popup.Close();
+                    UiTestHelper.DoEvents();
+                    Form kept = popup.Form;
+
+                    typeof(AdvancedPopup).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popup, null);
+                    Assert.False(kept.IsDisposed);
+                    popup.Dispose();
+                    Assert.True(kept.IsDisposed);
+                }
             });
         }
 
