@@ -20,6 +20,13 @@ namespace ControlsExample
 		private static void Main()
 		{
 			UIEnvironment.SetRunningMode();
+			// The progress dialog's captions are static and empty until the program sets them.
+			LongOperationWorker.TotalProgressCaption = "Total progress";
+			LongOperationWorker.CurrentProgressCaption = "Current step";
+			LongOperationWorker.CurrentProgressValueCaption = "Please wait";
+			LongOperationWorker.AbortCaption = "Abort";
+			LongOperationWorker.AbortMessageCaption = "Aborting...";
+			LongOperationWorker.ErrorCaption = "Error";
 			Application.Run(new ControlsForm());
 		}
 	}
