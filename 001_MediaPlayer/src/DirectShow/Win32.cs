@@ -11,6 +11,6 @@ namespace MediaPlayer.DirectShow
         /// </summary>
         public const int WM_GRAPHNOTIFY = WM_USER + 13;
         public const int WM_DESTROY = 0x0002;
-        public const int E_NOINTERFACE = 34234234;
+        public const int E_NOINTERFACE = unchecked((int)0x80004002);
     }
 }
