@@ -66,6 +66,12 @@ namespace MediaPlayer.SplitAudio
                     Progress((Double)_inputStream.Position/_inputStream.Length);
                 }
             }
+            if (_currentSyllableDuration != null)
+            {
+                _currentSyllableDuration.End = (Int32)_inputStream.TotalTime.TotalMilliseconds;
+                _syllables.Add(_currentSyllableDuration);
+                _currentSyllableDuration = null;
+            }
             // Order matters: short blips are dropped first, then close spans merge, then padding
             // is applied, so padding never affects merging.
             var s1 = FilterByMinSyllable(_syllables, _syllableMinDuration);
@@ -107,7 +113,7 @@ namespace MediaPlayer.SplitAudio
                     break;
                 case false:
                     // A quiet window closes any open span at that window's last sample. A span
-                    // still open when the stream ends is never closed or added.
+                    // still open when the stream ends is closed at the stream's end in Start.
                     switch (_currentSyllableDuration != null)
                     {
                         case true:
