@@ -24,7 +24,7 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create.Audio
 
             // MIDI goes to the default MIDI output device and is not decoded to PCM; the renderer
             // is found by device moniker path.
-            soundRenderer = FilterGraphTools.AddFilterByDevicePath(graphBuilder, "device:cm:{4EFE2452-168A-11D1-BC76-00C04FB9453B}\\Default MidiOut Device", "MIDI Renderer");
+            soundRenderer = FilterGraphTools.AddFilterByDevicePath(graphBuilder, "@device:cm:{4EFE2452-168A-11D1-BC76-00C04FB9453B}\\Default MidiOut Device", "MIDI Renderer");
 			// The graph chain is source, then MIDI decoder, then MIDI renderer, linked by explicit
 			// first-pin connections.
 			IBaseFilter AudioDecoder = GetAudioDecoder(graphBuilder, EAudionType.Midi);
