@@ -437,14 +437,21 @@ namespace NewUIControls
                 if (eventArgs.Cancel)
                     return;
 
+                var previousState = _checkState;
                 _checkState = value;
-                OnCheckStateChanged();
 
                 _loopCheckStateShield = true;
                 // Indeterminate counts as checked, so Checked reads true for both Checked and
                 // Indeterminate.
                 Checked = _checkState == CheckState.Unchecked ? false : true;
                 _loopCheckStateShield = false;
+
+                if (_checked != (_checkState != CheckState.Unchecked))
+                {
+                    _checkState = previousState;
+                    return;
+                }
+                OnCheckStateChanged();
             }
         }
 
