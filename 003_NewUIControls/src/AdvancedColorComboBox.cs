@@ -387,16 +387,18 @@ namespace NewUIControls
 			// An index past the palette means one of the extra entries, Transparent or Other.
 			if (selIdx >= FinalColors.Count)
 			{
-				if (IsAllowTransparentColor && SelectedItem != null && (Color)SelectedItem == Color.Transparent)
+				if (IsAllowOtherColor && SelectedItem != null && (Color)SelectedItem != Color.Transparent && (Color)SelectedItem != _selectedColor)
 				{
 					// The dialog opens on the last custom colour, and its result is kept as
-					// OtherColor.
+					// OtherColor. The SelectedColor setter selects the Other entry with the colour
+					// it has already stored, so it opens no dialog.
 					using (ColorDialog cpd = new ColorDialog { Color = _otherColor })
 					{
 						cpd.ShowDialog();
 						cpd.FullOpen = true;
 						_otherColor = _selectedColor = cpd.Color;
 					}
+					return;
 				}
 			}
 			else if (selIdx == -1)
@@ -404,8 +406,8 @@ namespace NewUIControls
 				// No selection clears the stored colour.
 				_selectedColor = Color.Empty;
 			}
-			// This runs after the branches above, so whenever an item is selected, the stored
-			// colour becomes that item's value.
+			// This runs after the branches above, except after the colour dialog, so otherwise
+			// whenever an item is selected, the stored colour becomes that item's value.
 			if (SelectedItem != null)
 			{
 				_selectedColor = (Color)SelectedItem;
@@ -501,10 +503,10 @@ namespace NewUIControls
 				}
 				else if (IsAllowOtherColor)
 				{
-					// Assumes the last item is the Other entry. That holds only if
-					// IsAllowOtherColor was true at the last rebuild. With no items, RemoveAt(-1)
-					// throws.
-					Items.RemoveAt(Items.Count - 1);
+					// The last item is replaced only when it is the Other entry, past the palette
+					// and not Transparent; otherwise the Other entry is appended.
+					if (Items.Count > FinalColors.Count && (Color)Items[Items.Count - 1] != Color.Transparent)
+						Items.RemoveAt(Items.Count - 1);
 					OtherColor = _selectedColor;
 					Items.Add(OtherColor);
 					SelectedItem = _selectedColor;
@@ -567,7 +569,7 @@ namespace NewUIControls
 			set
 			{
 				// Takes effect only at the next RefreshColorItems. Until then, the SelectedColor
-				// setter may remove the wrong last item.
+				// setter may append the Other entry.
 				_isAllowOtherColor = value;
 			}
 		}

@@ -68,45 +68,52 @@ namespace NewUIControls.Tests
             UiTestHelper.Run(() =>
             {
                 UIEnvironment.SetRunningMode();
-                using (var combo = new AdvancedColorComboBox { IsAllowTransparentColor = true, IsAllowOtherColor = allowOther })
+                using (var combo = new AdvancedColorComboBox { IsAllowTransparentColor = true })
                 {
                     combo.Colors = new List<Color> { Color.Red, Color.Blue };
+                    combo.IsAllowOtherColor = allowOther;
                     combo.SelectedColor = Color.Blue;
 
                     combo.SelectedColor = Color.Gold;
+                    combo.SelectedColor = Color.Silver;
 
                     var expected = new List<object> { Color.Red, Color.Blue, Color.Transparent };
                     if (allowOther)
                     {
-                        expected.Add(Color.Gold);
+                        expected.Add(Color.Silver);
                     }
                     Assert.Equal(expected, combo.Items.Cast<object>());
-                    Assert.Equal(allowOther ? Color.Gold : Color.Blue, combo.SelectedItem);
-                    Assert.Equal(allowOther ? Color.Gold : Color.White, combo.OtherColor);
+                    Assert.Equal(allowOther ? Color.Silver : Color.Blue, combo.SelectedItem);
+                    Assert.Equal(allowOther ? Color.Silver : Color.White, combo.OtherColor);
                 }
             });
         }
 
         [Fact]
-        public void ChoosingTransparentOpensTheColorDialog()
+        public void ChoosingTheOtherEntryOpensTheColorDialogAndKeepsItsColor()
         {
             UiTestHelper.Run(() =>
             {
                 UIEnvironment.SetRunningMode();
                 using (var form = new Form())
                 {
-                    var combo = new AdvancedColorComboBox { IsAllowTransparentColor = true, Colors = new List<Color> { Color.Red } };
+                    var combo = new AdvancedColorComboBox { IsAllowTransparentColor = true, IsAllowOtherColor = true, Colors = new List<Color> { Color.Red } };
                     form.Controls.Add(combo);
                     UiTestHelper.Show(form);
+                    combo.OtherColor = Color.Gold;
                     var closed = new List<string>();
 
                     using (CloseDialogs(form, closed))
                     {
                         combo.SelectedIndex = 1;
+                        Assert.Empty(closed);
+                        Assert.Equal(Color.Transparent, combo.SelectedColor);
+
+                        combo.SelectedIndex = 2;
                     }
 
                     Assert.Single(closed);
-                    Assert.Equal(Color.Transparent, combo.SelectedColor);
+                    Assert.Equal(Color.Gold, combo.SelectedColor);
                 }
             });
         }
