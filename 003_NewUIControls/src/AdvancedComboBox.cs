@@ -39,7 +39,7 @@ namespace NewUIControls
         /// Used only when DropDownWidthAuto is false; PrepareToShow copies it to the inner combo on
         /// each drop-down.
         /// </summary>
-        private int _dropDownWidth;
+        private int _dropDownWidth = 100;
         private bool _isDrawModeModern;
         private AdvancedButton _dropDownButton;
         private Helpers.ComboBoxEx _realCombo;
