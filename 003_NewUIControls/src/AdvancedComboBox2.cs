@@ -23,7 +23,7 @@ namespace NewUIControls
 
 		private bool _wasDisabled;
 		private DrawMode _oldDrawMode;
-		private int _dropDownWidth;
+		private int _dropDownWidth = 100;
 		private RightToLeft _isRightToLeft = RightToLeft.Inherit;
 		private bool _isDrawModeModern;
 		private StringTrimming _textTrimming;
@@ -447,7 +447,7 @@ namespace NewUIControls
 		/// Gets or sets a value indicating whether you are responsible for drawing the elements of the control or whether the operating system handles drawing.
 		/// </summary>
 		[Category("Advanced")]
-		[DefaultValue(DrawMode.Normal)]
+		[DefaultValue(DrawMode.OwnerDrawFixed)]
 		[Browsable(true)]
 		[EditorBrowsable(EditorBrowsableState.Always)]
 		public virtual DrawMode DrawMode
@@ -1205,7 +1205,7 @@ namespace NewUIControls
 					return;
 				}
 				DrawItemBackground(args);
-				DrawItemText(args, item.ToString());
+				DrawItemText(args, _realCombo.GetItemText(item));
 				args.DrawFocusRectangle();
 			}
 		}
