@@ -688,11 +688,10 @@ namespace NewUIControls
             // test.
             if (m.Msg == 0x84)
             {
-                int mouseX = (m.LParam.ToInt32() & 0xFFFF);
-                int mouseY = (m.LParam.ToInt32() >> 16);
-                // Screen coordinates in LParam are signed 16-bit values, but this unpacking masks
-                // the low word and shifts the high word without a sign cast. The shown code does
-                // no more than that, so it cannot be relied on as given for other cases.
+                int mouseX = (short)(m.LParam.ToInt64() & 0xFFFF);
+                int mouseY = (short)((m.LParam.ToInt64() >> 16) & 0xFFFF);
+                // Screen coordinates in LParam are signed 16-bit values, so each word is cast to
+                // short to keep negative positions on monitors left of or above the primary one.
                 Point cP = PointToClient(new Point(mouseX, mouseY));
                 var ctrl = GetChildAtPoint(cP);
                 if (ctrl == advancedFormHeader)
