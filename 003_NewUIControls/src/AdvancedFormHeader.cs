@@ -485,7 +485,8 @@ namespace NewUIControls
 				// picks, so the header state is refreshed before the buttons are shown or hidden.
 				UpdateHeaderState();
 
-				btnMaximize.Visible = btnRestore.Visible = IsVisibleMaximizeResult;
+				btnMaximize.Visible = IsVisibleMaximizeResult && !_isMaximized;
+				btnRestore.Visible = IsVisibleMaximizeResult && _isMaximized;
 			}
 		}
 
@@ -503,7 +504,8 @@ namespace NewUIControls
 
 				UpdateHeaderState();
 
-				btnMaximize.Visible = btnRestore.Visible = IsVisibleMaximizeResult;
+				btnMaximize.Visible = IsVisibleMaximizeResult && !_isMaximized;
+				btnRestore.Visible = IsVisibleMaximizeResult && _isMaximized;
 			}
 		}
 
