@@ -114,13 +114,14 @@ namespace NewUIControls
                 {
                     return;
                 }
-                // The check reads the current Radius rather than the new value, so a negative
-                // value is stored here. Unlike the other setters, this one does not repaint.
-                if (_backgroundRenderer.Radius < 0)
+                // A negative value throws before the renderer is changed; the control repaints
+                // after the change.
+                if (value < 0)
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
                 _backgroundRenderer.Radius = value;
+                Invalidate(false);
             }
         }
 
@@ -353,6 +354,7 @@ namespace NewUIControls
             // count as no text.
             _backgroundRenderer.IsTextExist = !string.IsNullOrEmpty(Text);
             base.OnTextChanged(e);
+            Invalidate();
         }
 
         protected override void OnEnabledChanged(EventArgs e)
@@ -381,6 +383,7 @@ namespace NewUIControls
             _isDefferedPaint = false;
             // FontCaption takes priority; the control Font is used when it is null.
             _backgroundRenderer.Paint(e.Graphics, e.ClipRectangle, Text, FontCaption ?? Font);
+            base.OnPaint(e);
         }
 
         protected override void OnResize(EventArgs e)
