@@ -119,6 +119,8 @@ namespace NewUIControls
 
         void NotResizedItemsOnAddingNew(object sender, AddingNewEventArgs e)
         {
+            if (e.NewObject == null)
+                e.NewObject = new NotResizedItem();
             NotResizedItem newItem = e.NewObject as NotResizedItem;
             if (newItem != null)
                 newItem.ItemChanged += NotResizedItemOnItemChanged;
