@@ -392,7 +392,9 @@ namespace NewUIControls {
                     // finish.
                     _gridPen = new Pen(GridColor, GridSize);
 
-                    if (IsWorkingAsynchronously) {
+                    // While items are dragged, rows are rendered on the calling thread because the
+                    // drag overlay reads and resets control and drag state.
+                    if (IsWorkingAsynchronously && !(IsMovingItems && DraggedType != EListDraggedType.None)) {
                         List<ManualResetEvent> requests = new List<ManualResetEvent>();
 
                         // Rows are batched four per thread pool work item; each batch maps its row
@@ -420,19 +422,26 @@ namespace NewUIControls {
                                 requests.Add(comp);
                                 WaitCallback method = state => {
                                     Pair<Dictionary<int, AdvancedListItem>, ManualResetEvent> d = (Pair<Dictionary<int, AdvancedListItem>, ManualResetEvent>)state;
-                                    foreach (KeyValuePair<int, AdvancedListItem> items in d.First) {
-                                        Image draw = DrawOneItemForCacheImage(virtualWindowWidth, items.Value);
+                                    try {
+                                        foreach (KeyValuePair<int, AdvancedListItem> items in d.First) {
+                                            Image draw = DrawOneItemForCacheImage(virtualWindowWidth, items.Value);
 
-                                        // Graphics is not usable from several threads at once, so
-                                        // every composite into the shared cache image is
-                                        // serialized on cacheGraphics; row rendering itself
-                                        // happens on a private bitmap outside the lock.
-                                        lock (cacheGraphics) {
-                                            cacheGraphics.DrawImage(draw, 0, items.Key * ItemHeight, draw.Width, draw.Height);
+                                            // Graphics is not usable from several threads at once, so
+                                            // every composite into the shared cache image is
+                                            // serialized on cacheGraphics; row rendering itself
+                                            // happens on a private bitmap outside the lock.
+                                            lock (cacheGraphics) {
+                                                cacheGraphics.DrawImage(draw, 0, items.Key * ItemHeight, draw.Width, draw.Height);
+                                            }
+                                            draw.Dispose();
                                         }
-                                        draw.Dispose();
                                     }
-                                    d.Second.Set();
+                                    catch (Exception ex) {
+                                        LogWriter.AddException(ex);
+                                    }
+                                    finally {
+                                        d.Second.Set();
+                                    }
                                 };
                                 // A copy of split is handed to the worker because split is cleared
                                 // and reused right after queuing.
@@ -599,7 +608,9 @@ namespace NewUIControls {
                 int height = args.ClientRectangle.Bottom - GridSize;
                 PixelOffsetMode mode = args.Graphics.PixelOffsetMode;
                 args.Graphics.PixelOffsetMode = PixelOffsetMode.HighSpeed;
-                args.Graphics.DrawLine(_gridPen, 0, height, args.ClientRectangle.Width, height);
+                lock (_gridPen) {
+                    args.Graphics.DrawLine(_gridPen, 0, height, args.ClientRectangle.Width, height);
+                }
                 args.Graphics.PixelOffsetMode = mode;
             }
         }
