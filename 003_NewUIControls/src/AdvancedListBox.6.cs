@@ -777,6 +777,7 @@ namespace NewUIControls
 			var newState = EInfoTextState.Manual;
 			if (isForced && _infoTextBehavior != EInfoBehavior.Manual) {
 				newState = EInfoTextState.ManualForced;
+				_infoTextBehavior = EInfoBehavior.Manual;
 			}
 			_infoTextState = newState;
 			InfoTextRefresh(true, false);
