@@ -155,9 +155,9 @@ namespace NewUIControls
             if (ClientRectangle.Contains(clientPoint))
             {
                 // Sides are tested in the order top, bottom, left, right, so a corner point
-                // reports Top or Bottom. When the scroller is visible, only points over the
-                // scroller are classified.
-                if ((!ScrollVisible) || (_scroller.Bounds.Contains(clientPoint)))
+                // reports Top or Bottom. When the scroller is visible, points over the
+                // scroller are not classified.
+                if ((!ScrollVisible) || (!_scroller.Bounds.Contains(clientPoint)))
                 {
                     if (clientPoint.Y <= _contentPadding.Top)
                     {
@@ -868,12 +868,16 @@ namespace NewUIControls
         }
 
         /// <summary>
-        /// Mirrors the upward move, using the last effective item. Unlike the upward move there is
-        /// no guard for an empty effectiveItems list, so an empty list would throw on indexing.
+        /// Mirrors the upward move, using the last effective item. Like the upward move, it does
+        /// nothing for an empty effectiveItems list.
         /// </summary>
         private void MoveSelectionWithTreeViewDown(int currentStep, int stepsCount,
             List<AdvancedListItem> currentItems, List<AdvancedListItem> effectiveItems)
         {
+            if (effectiveItems == null || effectiveItems.Count == 0)
+            {
+                return;
+            }
             while (currentStep < stepsCount)
             {
                 var currentItem = effectiveItems[effectiveItems.Count - 1];
