@@ -169,9 +169,9 @@ namespace NewUIControls
             BeginSafeInit();
             try
             {
-                // The flat list of all items, including nested sub-items, is sorted and becomes
-                // the new root Items collection.
-                var tempList = new List<AdvancedListItem>(AllItemsList);
+                // The root items are sorted and become the new root Items collection. Nested
+                // sub-items stay under their parents.
+                var tempList = new List<AdvancedListItem>(_items);
                 tempList.Sort(comparedDelegate);
 
                 // Handlers are detached from the old collection before it is replaced, so it no
