@@ -1483,11 +1483,11 @@ namespace NewUIControls
                     this.ParentListBox.SubscribeItem(item);
                 }
             }
-            // This tests this.CanExpand, which is already true after the add, and then recurses
-            // over the item's own children.
-            if (this.CanExpand)
+            // Recurses over the item's already loaded children only, so lazy loading is not
+            // triggered.
+            if (item._subItems != null)
             {
-                foreach (AdvancedListItem SubItem in item.SubItemsInternal)
+                foreach (AdvancedListItem SubItem in item._subItems)
                 {
                     CheckOldRelations(SubItem);
                 }
@@ -1559,9 +1559,9 @@ namespace NewUIControls
         {
             if (this.CanExpand)
             {
-                // SubItems is a live view that shrinks as items are removed, so the enumeration
-                // may throw. The final Clear empties whatever is left.
-                this.RemoveSubItems(SubItems);
+                // A snapshot of the sub items is enumerated, so removing items does not disturb
+                // the enumeration. The final Clear empties whatever is left.
+                this.RemoveSubItems(new List<AdvancedListItem>(SubItemsInternal));
                 this.SubItemsInternal.Clear();
             }
         }
