@@ -44,6 +44,13 @@ namespace NewUIControls.AdvancedMenuStrip
             base.CreateHandle();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                ExistContextMenuStrips.Remove(this);
+            base.Dispose(disposing);
+        }
+
        #region Skin
 
        [Browsable(true)]
