@@ -113,9 +113,9 @@ namespace NewUIControls
             sf.LineAlignment = lineAlign;
             sf.Alignment = stringAlign;
 
-            // Font.Size is passed as the em size in the font's own unit; the path fills
+            // The font's point size is converted to pixels for the em size; the path fills
             // ClientRectangle with the computed alignment.
-            gp.AddString(Text, Font.FontFamily, (int)Font.Style, Font.Size, ClientRectangle, sf);
+            gp.AddString(Text, Font.FontFamily, (int)Font.Style, e.Graphics.DpiY * Font.SizeInPoints / 72f, ClientRectangle, sf);
             // A copy is widened for the outline so the original path stays the exact glyph shape
             // for the fill on top.
             GraphicsPath gp2 = (GraphicsPath)gp.Clone();
