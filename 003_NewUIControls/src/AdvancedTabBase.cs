@@ -426,9 +426,9 @@ namespace NewUIControls
                 _tabs[e.NewIndex].Parent = this;
             }
 
-            // Selection resets to none only when the last tab is removed or the list is reset;
-            // removing other tabs keeps the stored index even if it now points elsewhere.
-            if(e.ListChangedType == ListChangedType.ItemDeleted && _tabs.Count == 0)
+            // Selection resets to none when a removal leaves the stored index past the end or the
+            // list is reset; removing other tabs keeps the stored index even if it now points elsewhere.
+            if(e.ListChangedType == ListChangedType.ItemDeleted && (_tabs.Count == 0 || _selectedIndex >= _tabs.Count))
                 _selectedIndex = -1;
 
             if(e.ListChangedType == ListChangedType.Reset)
