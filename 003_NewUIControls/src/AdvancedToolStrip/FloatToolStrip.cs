@@ -25,7 +25,7 @@ namespace NewUIControls.AdvancedToolStrip
 		/// </summary>
 		protected override void OnMouseDown( MouseEventArgs mea )
 		{
-			if ( GripRectangle.Contains( mea.Location ) )
+			if ( GripRectangle.Contains( mea.Location ) && ( floatForm == null || this.Parent != floatForm ) )
 			{
 				// Captured before reparenting, while the strip still has its docked screen
 				// position; the window opens 5 px right and down of it.
