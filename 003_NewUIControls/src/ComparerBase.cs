@@ -44,5 +44,12 @@ namespace NewUIControls {
 		/// Derived classes must honor SortOrder themselves; the base does not reverse results.
 		/// </summary>
 		public abstract int Compare(object x, object y);
+
+		/// <summary>
+		/// Reverses an ascending result for descending order.
+		/// </summary>
+		protected int ApplySortOrder(int result) {
+			return _sortOrder == SortOrder.Descending ? -result : result;
+		}
 	}
 }

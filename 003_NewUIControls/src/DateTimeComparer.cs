@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace NewUIControls
 {
     /// <summary>
-    /// Orders list column values as dates; nulls sort before any date.
+    /// Orders list column values as dates; nulls sort before any date, after it when descending.
     /// </summary>
     public sealed class DateTimeComparer : ComparerBase
     {
@@ -25,15 +25,15 @@ namespace NewUIControls
             }
             if(x0 == null)
             {
-                return -1;
+                return ApplySortOrder(-1);
             }
             if(y0 == null)
             {
-                return 1;
+                return ApplySortOrder(1);
             }
 
             // Non-null values must convert to DateTime, otherwise Convert throws.
-            return Convert.ToDateTime(x0).CompareTo(Convert.ToDateTime(y0));
+            return ApplySortOrder(Convert.ToDateTime(x0).CompareTo(Convert.ToDateTime(y0)));
         }
         #endregion
     }

@@ -105,7 +105,7 @@ namespace NewUIControls.Tests
             yield return new object[] { new TextComparer(0, SortOrder.Ascending), null, -1 };
             yield return new object[] { new TextComparer(0, SortOrder.Descending), "", 1 };
             yield return new object[] { new NumberComparer(0, SortOrder.Descending), null, -1 };
-            yield return new object[] { new DateTimeComparer(0, SortOrder.Descending), null, -1 };
+            yield return new object[] { new DateTimeComparer(0, SortOrder.Descending), null, 1 };
         }
 
         [Theory]
