@@ -73,9 +73,10 @@ namespace NewUIControls.Design
                 
                 var list = new List<DesignerVerb>();
                 list.Add(new DesignerVerb("Reset height to default height", new EventHandler(this.DefaultHeightHandler)));
-                // The new verb is appended to the collection returned by the base designer rather
+                // The new verb is appended to a copy of the verbs returned by the base designer rather
                 // than replacing its verbs.
-                DesignerVerbCollection original = base.Verbs;
+                DesignerVerbCollection original = new DesignerVerbCollection();
+                original.AddRange(base.Verbs);
                 original.AddRange(list.ToArray());
                 return original;
             }
