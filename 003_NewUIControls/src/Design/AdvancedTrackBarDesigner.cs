@@ -35,14 +35,14 @@ namespace NewUIControls.Design
                     switch (orient)
                     {
                         case Orientation.Vertical:
-                            // XOR flips the left and right sizing bits. When the base rules
-                            // include both, a vertical bar can only be resized in height.
-                            selectionRules = selectionRules ^ SelectionRules.LeftSizeable ^ SelectionRules.RightSizeable;
+                            // Clears the left and right sizing bits, so a vertical bar can
+                            // only be resized in height.
+                            selectionRules = selectionRules & ~(SelectionRules.LeftSizeable | SelectionRules.RightSizeable);
                             break;
                         case Orientation.Horizontal:
-                            // Flips the top and bottom sizing bits, so a horizontal bar with both
-                            // bits set in the base rules keeps a fixed height.
-                            selectionRules = selectionRules ^ SelectionRules.TopSizeable ^ SelectionRules.BottomSizeable;
+                            // Clears the top and bottom sizing bits, so a horizontal bar
+                            // keeps a fixed height.
+                            selectionRules = selectionRules & ~(SelectionRules.TopSizeable | SelectionRules.BottomSizeable);
                             break;
                     }
 
