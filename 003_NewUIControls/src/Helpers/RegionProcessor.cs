@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace NewUIControls.Helpers
@@ -74,12 +75,19 @@ namespace NewUIControls.Helpers
         /// <param name="rgn">resulting region</param>
         private static void CheckPoint(Point pt, bool[,] checkedPositions, Image img, ref Region rgn)
         {
+            var pending = new Stack<Point>();
+            pending.Push(pt);
+            while (pending.Count > 0)
+            {
+                pt = pending.Pop();
+                if (checkedPositions[pt.X, pt.Y])
+                    continue;
 
                 // Opaque pixels stop the fill and are not marked, so they may be tested again from
                 // other neighbours.
                 if (((Bitmap)img).GetPixel(pt.X, pt.Y).A < 128)
                 {
-                    // Marked before recursing so neighbours never loop back here.
+                    // Marked before pushing neighbours so they never loop back here.
                     checkedPositions[pt.X, pt.Y] = true;
                     rgn.Exclude(new Rectangle(pt.X, pt.Y, 1, 1));
 
@@ -87,13 +95,14 @@ namespace NewUIControls.Helpers
                     {
                         var ptCur = new Point(pt.X + Increment.X, pt.Y + Increment.Y);
 
-                        // Recursion goes one level per pixel, so a large transparent area can
-                        // overflow the stack.
+                        // Neighbours go on an explicit stack, so call depth stays constant
+                        // however large the transparent area is.
                         if ((ptCur.X < img.Width) && (ptCur.Y < img.Height) && (ptCur.X >= 0) && (ptCur.Y >= 0) && checkedPositions[ptCur.X, ptCur.Y] == false)
-                            CheckPoint(ptCur, checkedPositions, img, ref rgn);
+                            pending.Push(ptCur);
 
                     }
                 }
+            }
 
           
         }
