@@ -42,6 +42,9 @@ namespace NewUIControls.Helpers
                 // property grid.
                 if (val.IsDefault)
                 {
+                    var items = new PropertyDescriptor[property.Count];
+                    property.CopyTo(items, 0);
+                    property = new PropertyDescriptorCollection(items);
                     // Items are removed one by one from the front until the collection is empty.
                     while (property.Count>0)
                         property.RemoveAt(0);
