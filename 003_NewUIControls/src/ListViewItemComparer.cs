@@ -49,9 +49,9 @@ namespace NewUIControls {
             ListViewItem y1 = (ListViewItem)y;
 
             // Items missing the column or its Tag are put after the other item; if both lack it
-            // the result is 1 either way, so the sort is not consistent.
+            // they compare as equal.
             if (x1.SubItems.Count <= _column || x1.SubItems[_column].Tag == null)
-                return 1;
+                return (y1.SubItems.Count <= _column || y1.SubItems[_column].Tag == null) ? 0 : 1;
             if (y1.SubItems.Count <= _column || y1.SubItems[_column].Tag == null)
                 return -1;
 
