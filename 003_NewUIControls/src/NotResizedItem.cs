@@ -163,7 +163,7 @@ namespace NewUIControls
 
     /// <summary>
     /// Items are equal only when both Start and End match. Otherwise the lower Start sorts first.
-    /// With equal Starts but different Ends, each item compares as greater than the other. A null
+    /// With equal Starts but different Ends, the lower End sorts first. A null
     /// argument compares as 0.
     /// </summary>
     public int CompareTo(NotResizedItem other)
@@ -174,7 +174,7 @@ namespace NewUIControls
         {
           return 0;
         }
-        if (Start < other.Start)
+        if (Start < other.Start || (Start == other.Start && End < other.End))
         {
           return -1;
         }
