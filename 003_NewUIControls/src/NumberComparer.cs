@@ -16,8 +16,7 @@ namespace NewUIControls
         #region Methods
 
         /// <summary>
-        /// Empty or null gives false; char.IsDigit also accepts Unicode decimal digits beyond 0 to
-        /// 9.
+        /// Empty or null gives false; only the ASCII digits 0 to 9 are accepted.
         /// </summary>
         private bool IsDigit(string value)
         {
@@ -25,7 +24,7 @@ namespace NewUIControls
                 return false;
             for (int i = 0; i < value.Length; i++)
             {
-                if (!char.IsDigit(value, i))
+                if (value[i] < '0' || value[i] > '9')
                     return false;
             }
             return true;
