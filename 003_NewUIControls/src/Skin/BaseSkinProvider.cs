@@ -77,12 +77,12 @@ namespace NewUIControls.Skin
 
         public bool HasPostponedItems
         {
-            get { return _skinCollection.HasPostponedItems; }
+            get { return SkinCollection.HasPostponedItems; }
         }
 
         public void LoadPostponedItems(int count)
         {
-            _skinCollection.LoadPostponedItems(count);
+            SkinCollection.LoadPostponedItems(count);
         }
 
         #region Skin collection creation
