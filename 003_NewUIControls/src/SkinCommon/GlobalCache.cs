@@ -172,13 +172,13 @@ namespace NewUIControls.SkinCommon
                 {
                     var smartObject = new SolidBrush(color);
                     var cacheObject = new CacheBrushItem(smartObject);
-                    CacheItems.Add(key, new CacheEntity(cacheObject));
+                    var cacheEntity = new CacheEntity(cacheObject);
+                    CacheItems.Add(key, cacheEntity);
+                    cacheEntity.Subscribe(holder);
                     return smartObject;
                 }
 
-                // When the key is new the brush is added with no holder subscribed, so the first
-                // caller is not counted and a later RemoveSolidBrush from it finds no
-                // subscription; GetPen differs by subscribing every caller, including the first.
+                // Like GetPen, every caller is subscribed, including the first.
                 return (SolidBrush) ((CacheBrushItem) IncrementCache(key, holder)).Brush;
             }
         }
