@@ -51,7 +51,12 @@ namespace NewUIControls.SkinComponents
                 string name=names[i];
 
                 // load part mehod
-                this._skinElements.Add(name, this._postponedElements[name]());
+                AdvancedSkinControl newSkinElement=this._postponedElements[name]();
+                // a loader may register its own result
+                if(!this._skinElements.ContainsKey(name))
+                {
+                    this._skinElements.Add(name, newSkinElement);
+                }
                 // remove from postpone list
                 this._postponedElements.Remove(name);
             }
