@@ -71,6 +71,15 @@ namespace NewUIControls.SkinComponents
             if (disposing)
             {
                 if (components != null) components.Dispose();
+                if (_skinProvider != null) UnsubscribeOnEvents();
+
+                foreach (object key in containerControls.Keys)
+                {
+                    if (key is ToolStrip) UnsubscribeOnToolStripEvents((ToolStrip)key);
+                    else if (key is Control) UnsubscribeOnEvents((Control)key);
+                }
+
+                containerControls.Clear();
             }
 
             base.Dispose(disposing);
