@@ -47,8 +47,12 @@ namespace NewUIControls {
                 return string.Compare(_x, "");
             }
 
-		    // Non-empty values are compared culture-sensitively and always ascending; SortOrder
-		    // affects only the empty cases.
+		    // Non-empty values are compared culture-sensitively; the comparison is swapped for
+		    // descending order.
+		    if (!SortOrder.Equals(SortOrder.Ascending))
+		    {
+		        return _y.CompareTo(_x);
+		    }
 		    return _x.CompareTo(_y);
 		}
 	}
