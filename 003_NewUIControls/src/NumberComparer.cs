@@ -31,9 +31,9 @@ namespace NewUIControls
         }
 
         /// <summary>
-        /// Nulls sort before any value. Non-strings, empty strings and strings with any non-digit
-        /// character, such as "-5" or "1.5", compare as equal, so only plain digit strings are
-        /// ordered numerically.
+        /// Nulls sort before any value, after it when descending. Non-strings, empty strings and
+        /// strings with any non-digit character, such as "-5" or "1.5", compare as equal, so only
+        /// plain digit strings are ordered numerically.
         /// </summary>
         public override int Compare(object x, object y)
         {
@@ -46,16 +46,16 @@ namespace NewUIControls
             }
 
             if ((x1 == null) && (y1 != null))
-                return -1;
+                return ApplySortOrder(-1);
             
             if ((x1 != null) && (y1 == null))
-                return 1;
+                return ApplySortOrder(1);
 
             string s1 = x1 as string;
             string s2 = y1 as string;
 
             if (IsDigit(s1) && IsDigit(s2))
-                return Convert.ToDecimal(s1).CompareTo(Convert.ToDecimal(s2));
+                return ApplySortOrder(Convert.ToDecimal(s1).CompareTo(Convert.ToDecimal(s2)));
 
             return 0;
         }

@@ -104,13 +104,13 @@ namespace NewUIControls.Tests
             yield return new object[] { new StringComparer { SortOrder = SortOrder.Descending }, null, 1 };
             yield return new object[] { new TextComparer(0, SortOrder.Ascending), null, -1 };
             yield return new object[] { new TextComparer(0, SortOrder.Descending), "", 1 };
-            yield return new object[] { new NumberComparer(0, SortOrder.Descending), null, -1 };
+            yield return new object[] { new NumberComparer(0, SortOrder.Descending), null, 1 };
             yield return new object[] { new DateTimeComparer(0, SortOrder.Descending), null, 1 };
         }
 
         [Theory]
         [MemberData(nameof(EmptyValues))]
-        public void EmptyValuesSortFirstAscendingLastDescendingAndNullNumbersAndDatesFirst(IComparer comparer, object empty, int sign)
+        public void EmptyValuesSortFirstAscendingAndLastDescending(IComparer comparer, object empty, int sign)
         {
             Assert.Equal(sign, Math.Sign(comparer.Compare(empty, "5")));
             Assert.Equal(-sign, Math.Sign(comparer.Compare("5", empty)));
