@@ -70,6 +70,9 @@ namespace NewUIControls.Tests
             yield return new object[] { new TextComparer(0, SortOrder.Ascending), "apple", "banana" };
             yield return new object[] { new NumberComparer(0, SortOrder.Ascending), "9", "10" };
             yield return new object[] { new DateTimeComparer(0, SortOrder.Ascending), "2020-01-02 9:00", "2020-01-02 10:00" };
+            yield return new object[] { new TextComparer(0, SortOrder.Descending), "banana", "apple" };
+            yield return new object[] { new NumberComparer(0, SortOrder.Descending), "10", "9" };
+            yield return new object[] { new DateTimeComparer(0, SortOrder.Descending), "2020-01-02 10:00", "2020-01-02 9:00" };
             yield return new object[] { new ListViewSorter(1, SortOrder.Ascending, new NumberComparer(1, SortOrder.Ascending)), Row("x", "9"), Row("y", "10") };
         }
 
