@@ -158,7 +158,7 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create
                     break;
 
                 case EAudionType.Wma:
-                    decoder = FilterGraphTools.AddFilterByDevicePath(graphBuilder, "device:dmo:{2EEB4ADF-4578-4D10-BCA7-BB955F56320A}{57F2DB8B-E6BB-4513-9D43-DCD2A6593125}", "WMA Decoder");
+                    decoder = FilterGraphTools.AddFilterByDevicePath(graphBuilder, "@device:dmo:{2EEB4ADF-4578-4D10-BCA7-BB955F56320A}{57F2DB8B-E6BB-4513-9D43-DCD2A6593125}", "WMA Decoder");
                     break;
 
                 case EAudionType.Midi:
@@ -169,8 +169,8 @@ namespace MediaPlayer.DirectShow.GraphBuilder.Create
                     // same name in both cases.
                     decoder = FilterGraphTools.AddFilterByDevicePath(graphBuilder, 
                         EnvironmentHelper.IsWindowsXp 
-                        ?"device:sw:{083863F1-70DE-11D0-BD40-00A0C911CE86}\\{38BE3000-DBF4-11D0-860E-00A024CFEF6D}"
-                        :"device:dmo:{BBEEA841-0A63-4F52-A7AB-A9B3A84ED38A}{57F2DB8B-E6BB-4513-9D43-DCD2A6593125}", "MP3 Decoder DMO");
+                        ?"@device:sw:{083863F1-70DE-11D0-BD40-00A0C911CE86}\\{38BE3000-DBF4-11D0-860E-00A024CFEF6D}"
+                        :"@device:dmo:{BBEEA841-0A63-4F52-A7AB-A9B3A84ED38A}{57F2DB8B-E6BB-4513-9D43-DCD2A6593125}", "MP3 Decoder DMO");
                     break;
             }
 
