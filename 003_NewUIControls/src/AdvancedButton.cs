@@ -1926,7 +1926,7 @@ namespace NewUIControls
                                     format2.LineAlignment = StringAlignment.Center;
                                     format2.Alignment = StringAlignment.Center;
 
-                                    path.AddString(str, font.FontFamily, (int)font.Style, font.Size, rect, format2);
+                                    path.AddString(str, font.FontFamily, (int)font.Style, e.Graphics.DpiY * font.SizeInPoints / 72f, rect, format2);
                                 }
                                 try
                                 {
