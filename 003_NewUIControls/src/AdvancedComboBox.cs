@@ -561,9 +561,9 @@ namespace NewUIControls
                 int itemWidth;
                 foreach (var item in Items)
                 {
-                    // Measured with this control's Font. Items go through ToString, not
-                    // DisplayMember, so bound objects are sized by their ToString text.
-                    itemWidth = TextRenderer.MeasureText(item.ToString(), itemFont).Width + scrollBarWidth;
+                    // Measured with this control's Font, by the text the list shows, so bound
+                    // objects are sized by their DisplayMember.
+                    itemWidth = TextRenderer.MeasureText(_realCombo.GetItemText(item), itemFont).Width + scrollBarWidth;
                     desiredWidth = Math.Max(itemWidth, desiredWidth);
                 }
             }

@@ -158,8 +158,7 @@ namespace NewUIControls
 				int width;
 
 				foreach (object item in Items) {
-					// A null item throws here, whereas AdjustAutoDropDownWidth skips nulls.
-					width = TextRenderer.MeasureText(item.ToString(), curFont).Width + scrollbarWidth;
+					width = TextRenderer.MeasureText(_realCombo.GetItemText(item), curFont).Width + scrollbarWidth;
 					widest = Math.Max(width, widest);
 				}
 			}
@@ -1312,7 +1311,7 @@ namespace NewUIControls
 					if(item == null) {
 						continue;
 					}
-					width = graphics.MeasureString(item.ToString(), Font).Width + scrollbarWidth;
+					width = graphics.MeasureString(_realCombo.GetItemText(item), Font).Width + scrollbarWidth;
 
 					if(newWidth < width) {
 						// The float measure is truncated and 5 px of margin is added. A measure of
