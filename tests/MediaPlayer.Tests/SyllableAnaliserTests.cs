@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using MediaPlayer.SplitAudio;
+using NAudio.Wave;
 using NewHelpers.Helpers;
 using Xunit;
 
@@ -58,6 +60,29 @@ namespace MediaPlayer.Tests
                 Assert.True(FileFormatHelper.IsWavFile1(path));
                 Assert.Equal(spans[0].End, helper.Load(path)[0].End);
                 Assert.Single(analiser.Start(new[] { path })[0].Syllables);
+            }
+        }
+
+        [Fact]
+        public void ASyllableThatLastsToTheEndOfTheFileIsKept()
+        {
+            using (var files = new MediaFiles())
+            {
+                // Half a second of silence, then a tone up to the end of the one-second file.
+                var path = Path.Combine(files.Folder, "ends-loud.wav");
+                using (var writer = new WaveFileWriter(path, new WaveFormat(22050, 16, 1)))
+                {
+                    for (var i = 0; i < 22050; i++)
+                    {
+                        writer.WriteSample(i < 11025 ? 0f : 0.37f * (float)Math.Sin(2 * Math.PI * 440 * i / 22050));
+                    }
+                }
+
+                var spans = new SyllableAnaliser(new AnalyzerParameter(300, 0, 0, 50, 0.045f)).Start(new[] { path })[0].Syllables;
+
+                Assert.Single(spans);
+                Assert.InRange(spans[0].Start, 480, 520);
+                Assert.Equal(1000, spans[0].End);
             }
         }
 

@@ -124,6 +124,13 @@ namespace NewUIControls.Tests
                 list.Items.Add(new AdvancedListItem("a"));
                 Assert.False(info.Visible);
 
+                list.TextInfoMessage = "Busy";
+                Assert.True(list.InfoTextShow(true));
+                Assert.True(info.Visible);
+                Assert.Equal("Busy", info.Text);
+                list.InfoTextHide();
+                Assert.False(info.Visible);
+
                 list.RemoveItem(list.Items[0]);
                 Assert.True(info.Visible);
             });
@@ -208,6 +215,24 @@ namespace NewUIControls.Tests
                 list.MoveItemDown(list.Items[0], 2);
 
                 Assert.Equal("b,a,c", list.Texts());
+            }, "a", "b", "c");
+        }
+
+        [Fact]
+        public void InATreeUnmoveableItemsStayWhicheverWayTheyAreMoved()
+        {
+            TestListBox.Run(list =>
+            {
+                list.IsAllowMoving = true;
+                list.IsAllowTreeView = true;
+                list.Items[0].IsMoveable = false;
+                list.Items[1].IsMoveable = false;
+                var both = new List<AdvancedListItem> { list.Items[0], list.Items[1] };
+
+                list.MoveItemsDown(both);
+                list.MoveItemsUp(both);
+
+                Assert.Equal("a,b,c", list.Texts());
             }, "a", "b", "c");
         }
 

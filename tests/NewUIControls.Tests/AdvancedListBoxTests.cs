@@ -116,6 +116,25 @@ namespace NewUIControls.Tests
             }, "pear", "apple", "fig", "kiwi");
         }
 
+        [Fact]
+        public void SortingATreeOrdersItsRootsAndClearingAnItemDropsItsChildren()
+        {
+            TestListBox.Run(list =>
+            {
+                list.IsAllowTreeView = true;
+                list.Items[0].AddSubItemsRange(new[] { new AdvancedListItem("z"), new AdvancedListItem("a") });
+
+                list.SortByText();
+                Assert.Equal("apple,pear", list.Texts());
+                Assert.Equal("z,a", TestListBox.Texts(list.Items[1].SubItems));
+                Assert.Equal(4, list.AllItemsCount);
+
+                list.Items[1].SubItemsClear();
+                Assert.Equal(0, list.Items[1].SubItemsCount);
+                Assert.Equal(2, list.AllItemsCount);
+            }, "pear", "apple");
+        }
+
         [Theory]
         [InlineData("Tag")]
         [InlineData("Value")]

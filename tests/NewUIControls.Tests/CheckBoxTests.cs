@@ -78,9 +78,10 @@ namespace NewUIControls.Tests
         }
 
         [Theory]
-        [InlineData(true, false)]
-        [InlineData(false, true)]
-        public void ACancelledChangingOrADisabledBoxKeepsTheState(bool cancel, bool disabled)
+        [InlineData(true, false, false)]
+        [InlineData(false, true, false)]
+        [InlineData(true, false, true)]
+        public void ACancelledChangingOrADisabledBoxKeepsTheState(bool cancel, bool disabled, bool setState)
         {
             UiTestHelper.Run(() =>
             {
@@ -91,7 +92,14 @@ namespace NewUIControls.Tests
                     box.CheckedChanged += (s, e) => changed++;
                     box.CheckStateChanged += (s, e) => changed++;
 
-                    box.Click(1);
+                    if (setState)
+                    {
+                        box.CheckState = CheckState.Checked;
+                    }
+                    else
+                    {
+                        box.Click(1);
+                    }
 
                     Assert.False(box.Checked);
                     Assert.Equal(CheckState.Unchecked, box.CheckState);

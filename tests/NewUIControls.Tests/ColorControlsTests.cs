@@ -75,6 +75,7 @@ namespace NewUIControls.Tests
                     combo.SelectedColor = Color.Blue;
 
                     combo.SelectedColor = Color.Gold;
+                    combo.SelectedColor = Color.Blue;
                     combo.SelectedColor = Color.Silver;
 
                     var expected = new List<object> { Color.Red, Color.Blue, Color.Transparent };

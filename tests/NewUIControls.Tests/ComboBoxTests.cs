@@ -124,5 +124,28 @@ namespace NewUIControls.Tests
                 }
             });
         }
+
+        [Fact]
+        public void AFixedListWidthLeftAtItsDefaultOpensTheListAt100()
+        {
+            UiTestHelper.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    foreach (Control combo in new Control[] { new AdvancedComboBox { DropDownWidthAuto = false }, new AdvancedComboBox2 { DropDownWidthAuto = false } })
+                    {
+                        form.Controls.Add(combo);
+                        UiTestHelper.Show(form);
+                        var inner = combo.Controls.OfType<ComboBox>().Single();
+
+                        inner.DroppedDown = true;
+                        UiTestHelper.DoEvents();
+                        inner.DroppedDown = false;
+
+                        Assert.Equal(100, inner.DropDownWidth);
+                    }
+                }
+            });
+        }
     }
 }

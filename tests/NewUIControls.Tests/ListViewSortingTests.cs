@@ -120,6 +120,12 @@ namespace NewUIControls.Tests
             Assert.Equal(0, comparer.Compare(empty, empty));
         }
 
+        [Fact]
+        public void NumbersInOtherScriptsAreNotOrderedAsNumbers()
+        {
+            Assert.Equal(0, new NumberComparer(0, SortOrder.Ascending).Compare("\u0661\u0662", "5"));
+        }
+
         private static void ShowView(Action<AdvancedListView> test)
         {
             UiTestHelper.Run(() =>

@@ -112,6 +112,20 @@ namespace NewUIControls.Tests
         }
 
         [Fact]
+        public void RemovingTheSelectedLastTabLeavesNoneSelected()
+        {
+            WithTabs((tabs, buttons, pages) =>
+            {
+                tabs.SelectedIndex = 2;
+
+                tabs.Tabs.RemoveAt(2);
+
+                Assert.Equal(-1, tabs.SelectedIndex);
+                Assert.Equal(string.Empty, tabs.SelectedItemName);
+            });
+        }
+
+        [Fact]
         public void CancellingSelectedIndexChangingKeepsTheSelectedTab()
         {
             WithTabs((tabs, buttons, pages) =>

@@ -130,11 +130,14 @@ namespace NewUIControls.Tests
                 using (var form = new Form())
                 {
                     var group = new AdvancedGroupBox { Text = "WM", BackColor = Color.White };
+                    int paintEvents = 0;
+                    group.Paint += (s, e) => paintEvents++;
                     form.Controls.Add(group);
                     UiTestHelper.Show(form);
 
                     AdvancedSkinManager.ApplySkinForItem(group);
                     Bitmap painted = UiTestHelper.Paint(group);
+                    Assert.NotEqual(0, paintEvents);
 
                     Assert.Equal(3, group.LineWidth);
                     Assert.Equal(Color.Red.ToArgb(), painted.GetPixel(group.Width / 2, group.Height - 3).ToArgb());

@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
+using NewUIControls.Skin;
+using NewUIControls.SkinCommon;
 using NewUIControls.SkinComponents;
 using Xunit;
 
@@ -36,6 +38,37 @@ namespace NewUIControls.Tests
                     }
                 }
             });
+        }
+
+        [Fact]
+        public void PostponedSkinPartsLoadInBatchesEvenWhenALoaderRegistersItsOwnPart()
+        {
+            var provider = new BaseSkinProvider();
+            Assert.True(provider.HasPostponedItems);
+            provider.LoadPostponedItems(int.MaxValue);
+            Assert.False(provider.HasPostponedItems);
+
+            var collection = new AdvancedSkinCollection();
+            var part = new AdvancedSkinButton();
+            collection.AddSkinElement(ESkinControlType.Button, () =>
+            {
+                collection.AddSkinElement(part);
+                return part;
+            });
+            collection.LoadPostponedItems(1);
+            Assert.False(collection.HasPostponedItems);
+            Assert.Same(part, collection.GetSkinElement(ESkinControlType.Button));
+        }
+
+        [Fact]
+        public void ACachedBrushStaysUntilItsLastHolderRemovesIt()
+        {
+            object first = new object(), second = new object();
+            SolidBrush brush = GlobalCache.GetSolidBrush(Color.FromArgb(1, 2, 3), first);
+            Assert.Same(brush, GlobalCache.GetSolidBrush(Color.FromArgb(1, 2, 3), second));
+
+            Assert.False(GlobalCache.RemoveSolidBrush(brush, second));
+            Assert.True(GlobalCache.RemoveSolidBrush(brush, first));
         }
     }
 }
