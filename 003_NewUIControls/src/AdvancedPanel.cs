@@ -199,6 +199,8 @@ namespace NewUIControls
 		}
 		void notResizedItems_OnAddingNew(object sender, AddingNewEventArgs e)
 		{
+			if (e.NewObject == null)
+				e.NewObject = new NotResizedItem();
 			NotResizedItem item = e.NewObject as NotResizedItem;
 			if (item != null)
 			{

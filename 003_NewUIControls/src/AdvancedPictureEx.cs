@@ -85,6 +85,8 @@ namespace NewUIControls
 
 		private void NotResizedItemsOnAddingNew(object sender, AddingNewEventArgs e)
 		{
+			if (e.NewObject == null)
+				e.NewObject = new NotResizedItem();
 			var notResizedItem = e.NewObject as NotResizedItem;
 			if(notResizedItem != null)
 			{

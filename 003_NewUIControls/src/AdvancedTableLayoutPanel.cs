@@ -662,6 +662,8 @@ namespace NewUIControls {
 		#region Handle event OnResize
 
 		private void NotResizedItemsOnAddingNew(object sender, AddingNewEventArgs e) {
+			if (e.NewObject == null)
+				e.NewObject = new NotResizedItem();
 			NotResizedItem item = e.NewObject as NotResizedItem;
 			if (item != null) {
 				item.ItemChanged += NotResizedItemOnItemChanged;

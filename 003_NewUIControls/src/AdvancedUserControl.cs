@@ -111,6 +111,8 @@ namespace NewUIControls
 
         void notResizedItems_OnAddingNew(object sender, AddingNewEventArgs e)
         {
+            if (e.NewObject == null)
+                e.NewObject = new NotResizedItem();
             var notResizedItem = e.NewObject as NotResizedItem;
             // Only items added through AddingNew are hooked here; items added another way are not.
             if (notResizedItem != null) notResizedItem.ItemChanged += notResizedItem_OnItemChanged;

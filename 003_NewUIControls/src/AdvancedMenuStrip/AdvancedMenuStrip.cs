@@ -224,6 +224,8 @@ namespace NewUIControls.AdvancedMenuStrip
         /// </summary>
         private void NotResizedItemsOnAddingNew(object sender, AddingNewEventArgs e)
         {
+            if (e.NewObject == null)
+                e.NewObject = new NotResizedItem();
             // Only items created through AddingNew are subscribed; items added directly to the
             // list get no ItemChanged handler.
             NotResizedItem item = e.NewObject as NotResizedItem;
