@@ -14,7 +14,7 @@ namespace MediaPlayer.SplitAudio
         private const int NextSyllableDuration = 550;
 
         private const float MinIntensity = 0.045f;
-        private const int MisicendsInSecond = 1000;
+        private const int MillisecondsInSecond = 1000;
         #endregion
 
         #region Private fields
@@ -33,7 +33,7 @@ namespace MediaPlayer.SplitAudio
         public event NewHelpers.Delegates.VoidGeneric<Double> Progress;
         #endregion
 
-        public WaveAnalyzer(WaveChannel32 inputStream) : this(inputStream, new AnalyzerParameter(300, 200, 550, 50, 0.045f))
+        public WaveAnalyzer(WaveChannel32 inputStream) : this(inputStream, new AnalyzerParameter(SilenceMinDuration, PrevSyllableDuration, NextSyllableDuration, SyllableMinDuration, MinIntensity))
         {
         }
         public WaveAnalyzer(WaveChannel32 inputStream, AnalyzerParameter analyzerParameter)
@@ -86,7 +86,7 @@ namespace MediaPlayer.SplitAudio
         /// </summary>
         private static Int32 MilisecondsBySampleIndex(Int32 sampleRate, Int64 index)
         {
-            Int64 ms = index*MisicendsInSecond/sampleRate;
+            Int64 ms = index*MillisecondsInSecond/sampleRate;
             return (Int32) ms;
         }
         private void InputStreamSample(Object sender, SampleEventArgs e)
@@ -169,32 +169,32 @@ namespace MediaPlayer.SplitAudio
             }
             var result = new List<SyllableDuration>();
 
-            SyllableDuration accumofatedSyllableDuration = null;
+            SyllableDuration accumulatedSyllableDuration = null;
 
             foreach (var s in syllables)
             {
-                if (accumofatedSyllableDuration == null)
+                if (accumulatedSyllableDuration == null)
                 {
                     // Cloned so extending End does not alter the caller's span objects.
-                    accumofatedSyllableDuration = s.Clone();
+                    accumulatedSyllableDuration = s.Clone();
                     continue;
                 }
                 // A gap exactly equal to the limit still merges; only a strictly longer gap starts
                 // a new span.
-                if (s.Start - accumofatedSyllableDuration.End > silenceMinDuration)
+                if (s.Start - accumulatedSyllableDuration.End > silenceMinDuration)
                 {
-                    result.Add(accumofatedSyllableDuration);
-                    accumofatedSyllableDuration = s.Clone();
+                    result.Add(accumulatedSyllableDuration);
+                    accumulatedSyllableDuration = s.Clone();
                     continue;
                 }
-                accumofatedSyllableDuration.End = s.End;
+                accumulatedSyllableDuration.End = s.End;
             }
 
             // Only the final accumulated span is checked against the minimum length; earlier
             // merged spans are added unchecked.
-            if (accumofatedSyllableDuration != null && accumofatedSyllableDuration.Duration >= syllableMinDuration)
+            if (accumulatedSyllableDuration != null && accumulatedSyllableDuration.Duration >= syllableMinDuration)
             {
-                result.Add(accumofatedSyllableDuration);
+                result.Add(accumulatedSyllableDuration);
             }
             return result;
         }
