@@ -1263,13 +1263,13 @@ namespace NewUIControls
             var newF = _resizeApprox ? _resizeApproxFrame.Location : Location;
             var newS = _resizeOldFormSize;
 
-            var temp0 = new Point(newMouseLocation.X - _resizeOldMouseLocation.X, newMouseLocation.Y - _resizeOldMouseLocation.Y);
-            var temp1 = new Point(temp0.X, temp0.Y);
+            var mouseOffset = new Point(newMouseLocation.X - _resizeOldMouseLocation.X, newMouseLocation.Y - _resizeOldMouseLocation.Y);
+            var sizeChange = new Point(mouseOffset.X, mouseOffset.Y);
             if ((_resizeBorderSide & EResizeSide.Left) != 0)
-                temp1.X *= -1;
+                sizeChange.X *= -1;
             if ((_resizeBorderSide & EResizeSide.Top) != 0)
-                temp1.Y *= -1;
-            var temp2 = new Size(newS.Width + temp1.X, newS.Height + temp1.Y);
+                sizeChange.Y *= -1;
+            var proposedSize = new Size(newS.Width + sizeChange.X, newS.Height + sizeChange.Y);
 
             bool resizeHeight = false, resizeWidth = false;
             switch (_resizeBorderSide)
@@ -1278,64 +1278,64 @@ namespace NewUIControls
                     // Right and bottom edges are clamped to MinimumSize. Left and top edges are
                     // simply ignored below the minimum, so the window does not move while the size
                     // is pinned.
-                    newS.Width = temp2.Width < MinimumSize.Width ? MinimumSize.Width : temp2.Width;
+                    newS.Width = proposedSize.Width < MinimumSize.Width ? MinimumSize.Width : proposedSize.Width;
                     resizeWidth = true;
                     break;
 
                 case EResizeSide.Bottom:
-                    newS.Height = temp2.Height < MinimumSize.Height ? MinimumSize.Height : temp2.Height;
+                    newS.Height = proposedSize.Height < MinimumSize.Height ? MinimumSize.Height : proposedSize.Height;
                     resizeHeight = true;
                     break;
 
                 case EResizeSide.BottomRight:
                 case EResizeSide.ResizeGrip:
-                    newS.Width = temp2.Width < MinimumSize.Width ? MinimumSize.Width : temp2.Width;
-                    newS.Height = temp2.Height < MinimumSize.Height ? MinimumSize.Height : temp2.Height;
+                    newS.Width = proposedSize.Width < MinimumSize.Width ? MinimumSize.Width : proposedSize.Width;
+                    newS.Height = proposedSize.Height < MinimumSize.Height ? MinimumSize.Height : proposedSize.Height;
                     resizeWidth = resizeHeight = true;
                     break;
 
                 case EResizeSide.Left:
-                    if (temp2.Width >= MinimumSize.Width)
+                    if (proposedSize.Width >= MinimumSize.Width)
                     {
-                        newS.Width = temp2.Width;
-                        newF.X += temp0.X;
+                        newS.Width = proposedSize.Width;
+                        newF.X += mouseOffset.X;
                         resizeWidth = true;
                     }
                     break;
 
                 case EResizeSide.Top:
-                    if (temp2.Height >= MinimumSize.Height)
+                    if (proposedSize.Height >= MinimumSize.Height)
                     {
-                        newS.Height = temp2.Height;
-                        newF.Y += temp0.Y;
+                        newS.Height = proposedSize.Height;
+                        newF.Y += mouseOffset.Y;
                         resizeHeight = true;
                     }
                     break;
 
                 case EResizeSide.TopLeft:
-                    if (temp2.Width >= MinimumSize.Width)
+                    if (proposedSize.Width >= MinimumSize.Width)
                     {
-                        newS.Width = temp2.Width;
-                        newF.X += temp0.X;
+                        newS.Width = proposedSize.Width;
+                        newF.X += mouseOffset.X;
                         resizeWidth = true;
                     }
 
-                    if (temp2.Height >= MinimumSize.Height)
+                    if (proposedSize.Height >= MinimumSize.Height)
                     {
-                        newS.Height = temp2.Height;
-                        newF.Y += temp0.Y;
+                        newS.Height = proposedSize.Height;
+                        newF.Y += mouseOffset.Y;
                         resizeHeight = true;
                     }
                     break;
 
                 case EResizeSide.TopRight:
-                    if (temp2.Height >= MinimumSize.Height)
+                    if (proposedSize.Height >= MinimumSize.Height)
                     {
-                        newS.Height = temp2.Height;
-                        newF.Y += temp0.Y;
+                        newS.Height = proposedSize.Height;
+                        newF.Y += mouseOffset.Y;
                         resizeHeight = true;
                     }
-                    newS.Width = temp2.Width < MinimumSize.Width ? MinimumSize.Width : temp2.Width;
+                    newS.Width = proposedSize.Width < MinimumSize.Width ? MinimumSize.Width : proposedSize.Width;
                     resizeWidth = true;
                     break;
 
@@ -1381,7 +1381,7 @@ namespace NewUIControls
             // The next delta is measured from this step's unclamped size and mouse point on the
             // resized axes. An axis that was not resized re-bases on the new origin or size
             // instead.
-            _resizeOldFormSize = new Size(resizeWidth ? temp2.Width : newS.Width, resizeHeight ? temp2.Height : newS.Height);
+            _resizeOldFormSize = new Size(resizeWidth ? proposedSize.Width : newS.Width, resizeHeight ? proposedSize.Height : newS.Height);
             _resizeOldMouseLocation = new Point(resizeWidth ? newMouseLocation.X : newF.X, resizeHeight ? newMouseLocation.Y : newF.Y);
         }
 
