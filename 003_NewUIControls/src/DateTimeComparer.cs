@@ -16,24 +16,21 @@ namespace NewUIControls
 
         public override int Compare(object x, object y)
         {
-            object x0 = x;
-            object y0 = y;
-
-            if(x0 == null && y0 == null)
+            if(x == null && y == null)
             {
                 return 0;
             }
-            if(x0 == null)
+            if(x == null)
             {
                 return ApplySortOrder(-1);
             }
-            if(y0 == null)
+            if(y == null)
             {
                 return ApplySortOrder(1);
             }
 
             // Non-null values must convert to DateTime, otherwise Convert throws.
-            return ApplySortOrder(Convert.ToDateTime(x0).CompareTo(Convert.ToDateTime(y0)));
+            return ApplySortOrder(Convert.ToDateTime(x).CompareTo(Convert.ToDateTime(y)));
         }
         #endregion
     }

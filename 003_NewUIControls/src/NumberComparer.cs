@@ -37,22 +37,19 @@ namespace NewUIControls
         /// </summary>
         public override int Compare(object x, object y)
         {
-            object x1 = x;
-            object y1 = y;
-
-            if (x1 == null && y1 == null)
+            if (x == null && y == null)
             {
                 return 0;
             }
 
-            if ((x1 == null) && (y1 != null))
+            if ((x == null) && (y != null))
                 return ApplySortOrder(-1);
             
-            if ((x1 != null) && (y1 == null))
+            if ((x != null) && (y == null))
                 return ApplySortOrder(1);
 
-            string s1 = x1 as string;
-            string s2 = y1 as string;
+            string s1 = x as string;
+            string s2 = y as string;
 
             if (IsDigit(s1) && IsDigit(s2))
                 return ApplySortOrder(Convert.ToDecimal(s1).CompareTo(Convert.ToDecimal(s2)));
