@@ -172,10 +172,7 @@ namespace NewUIControls.SkinCommon
                 {
                     var smartObject = new SolidBrush(color);
                     var cacheObject = new CacheBrushItem(smartObject);
-                    var cacheEntity = new CacheEntity(cacheObject);
-                    CacheItems.Add(key, cacheEntity);
-                    cacheEntity.Subscribe(holder);
-                    return smartObject;
+                    CacheItems.Add(key, new CacheEntity(cacheObject));
                 }
 
                 // Like GetPen, every caller is subscribed, including the first.
