@@ -50,14 +50,10 @@ namespace NewUIControls.SkinComponents
                 // get skin name and method
                 string name=names[i];
 
-                // load part mehod
-                AdvancedSkinControl newSkinElement=this._postponedElements[name]();
-                // a loader may register its own result
-                if(!this._skinElements.ContainsKey(name))
-                {
-                    this._skinElements.Add(name, newSkinElement);
-                }
-                // remove from postpone list
+                // load part the way a single request does, which lets a loader register its own
+                // result
+                GetSkinElement(name);
+                // remove from postpone list, also for a name that was loaded already
                 this._postponedElements.Remove(name);
             }
         }
