@@ -42,12 +42,8 @@ namespace NewUIControls.Helpers
                 // property grid.
                 if (val.IsDefault)
                 {
-                    var items = new PropertyDescriptor[property.Count];
-                    property.CopyTo(items, 0);
-                    property = new PropertyDescriptorCollection(items);
-                    // Items are removed one by one from the front until the collection is empty.
-                    while (property.Count>0)
-                        property.RemoveAt(0);
+                    // A new empty collection, since the base one may be read-only.
+                    property = new PropertyDescriptorCollection(null);
                 }
             }
             return property;
