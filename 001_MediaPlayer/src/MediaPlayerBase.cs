@@ -312,9 +312,9 @@ namespace MediaPlayer
                 // events.
                 if(OpenState == Helpers.EOpenState.Open)
 				{
-					// Duration can be -1 when the format gives no length; then every value, even
-					// 0, is rejected.
-					if((value < 0)||(value > Duration))
+					// Duration is -1 when the format gives no length; then only negative values
+					// are rejected.
+					if((value < 0)||((Duration != DurationEmpty)&&(value > Duration)))
 						throw new ArgumentOutOfRangeException("value", "'Position' should be in range from 0 to Duration");
 
                     var e = new PositionCancelEventArgs(Position, value, Duration);
@@ -565,15 +565,16 @@ namespace MediaPlayer
 		{
 			_timerUpdatePosition = new System.Timers.Timer(TimerUpdatePositionIntervalDefault);
 			_timerUpdatePosition.Elapsed += TimerUpdatePositionElapsed;
+			_timerUpdatePosition.SynchronizingObject = this;
 		}
 		
 		/// <summary>
-		/// The finalizer runs on the finalizer thread, so the Close it reaches may need the form
-		/// thread through Invoke.
+		/// The finalizer runs on the finalizer thread, so it does not close the media: Close may
+		/// need the form thread through Invoke and touches objects that may be finalized already.
 		/// </summary>
 		~MediaPlayerBase()
         {
-			Dispose();
+			Dispose(false);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -582,7 +583,8 @@ namespace MediaPlayer
 				return;
 
             // Close runs under the lock before DisposeInternal, so the media is closed before
-            // subclass resources are freed.
+            // subclass resources are freed; the finalizer (disposing false) skips both.
+            if (disposing)
             lock (_lock)
             {
                 Close();
@@ -634,8 +636,9 @@ namespace MediaPlayer
 		
 		
         /// <summary>
-        /// Runs on a thread-pool thread of System.Timers.Timer, so PositionChanged handlers are not
-        /// on the form thread.
+        /// Runs on the player's own thread once it has a handle, the thread that Close marshals to,
+        /// so ticks neither overlap nor race the host's Play, Stop and Close there; without a
+        /// handle it runs on a thread-pool thread.
         /// </summary>
         private void TimerUpdatePositionElapsed(object sender, ElapsedEventArgs args)
         {
@@ -645,9 +648,8 @@ namespace MediaPlayer
             if (_lastPosition != currentPosition)
             {
                 OnPositionChanged(new PositionChangedArgs(currentPosition));
-                // With Duration -1 any position counts as finished, so completion fires on the
-                // first change.
-                if (currentPosition >= Duration)
+                // With Duration -1 the end is not known, so no position counts as finished.
+                if ((Duration != DurationEmpty) && (currentPosition >= Duration))
                     InformAboutCompletePlayback();
 
                 _lastPosition = currentPosition;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using DirectShowLib;
@@ -126,6 +127,54 @@ namespace MediaPlayer.DirectShow.Tests
 				Assert.True(twice.Wait(5000));
 				Assert.Equal(new[] { EPlayState.Stopped, EPlayState.Stopped }, states.ToArray());
 			}
+		}
+
+		/// <summary>
+		/// A player whose format gives no duration, as a stream's does.
+		/// </summary>
+		private class NoDurationPlayer : Player
+		{
+			public override long Duration
+			{
+				get { return -1; }
+			}
+		}
+
+		[Fact]
+		public void WithNoDurationPlaybackGoesOnAndStopRewinds()
+		{
+			using (var player = new NoDurationPlayer())
+			{
+				bool completed = false;
+				player.CompletePlayBack += (s, e) => completed = true;
+				player.Open(Wav);
+				player.Play();
+				Thread.Sleep(200);
+				Assert.False(completed);
+				Assert.Equal(EPlayState.Playing, player.PlayState);
+				player.Stop();
+				Assert.Equal(EPlayState.Stopped, player.PlayState);
+				Assert.Equal(0, player.Position);
+				Assert.False(player.IsInit);
+			}
+		}
+
+		[Fact]
+		public void AFinalizedPlayerIsNotClosedOnTheFinalizerThread()
+		{
+			bool closed = false;
+			LeaveAnOpenPlayer(() => closed = true);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			Assert.False(closed);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static void LeaveAnOpenPlayer(Action onClose)
+		{
+			var player = new Player();
+			player.Open(Wav);
+			player.OpenStateChanged += (s, e) => onClose();
 		}
 
 		[Theory]
