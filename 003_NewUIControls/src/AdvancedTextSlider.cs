@@ -1599,7 +1599,8 @@ namespace NewUIControls
 
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
-			if ((keyData & Keys.F16) == 0
+			Keys keyCode = keyData & Keys.KeyCode;
+			if ((keyCode != Keys.Left && keyCode != Keys.Right && keyCode != Keys.Up && keyCode != Keys.Down)
 				|| keyData == Keys.Tab
 				|| keyData == (Keys.LButton | Keys.Back | Keys.Shift))
 				return base.ProcessDialogKey(keyData);

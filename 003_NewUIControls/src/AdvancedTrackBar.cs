@@ -464,6 +464,7 @@ namespace NewUIControls
 		#region Event handling
 		protected override void OnKeyDown( KeyEventArgs e )
 		{
+			base.OnKeyDown( e );
 			int offset = 0;
 			if ( e.KeyCode == Keys.Left || e.KeyCode == Keys.Down )
 			{
@@ -596,9 +597,10 @@ namespace NewUIControls
 
 		protected override bool ProcessDialogKey( Keys keyData )
 		{
-			// Any key sharing a bit with Keys.Right, which includes Left, Up and Down, is kept
-			// from dialog navigation and reaches OnKeyDown; Tab and Shift+Tab still move focus.
-			if ( ( keyData & Keys.Right ) != 0 && keyData != Keys.Tab && keyData != ( Keys.Shift | Keys.Tab ) )
+			// The arrow keys, with or without modifiers, are kept from dialog navigation and
+			// reach OnKeyDown; Tab, Enter, Escape and the rest go on to the dialog.
+			Keys keyCode = keyData & Keys.KeyCode;
+			if ( keyCode == Keys.Left || keyCode == Keys.Right || keyCode == Keys.Up || keyCode == Keys.Down )
 			{
 				return false;
 			}
@@ -767,8 +769,8 @@ namespace NewUIControls
 				Int32 tickY = (Int32)( ticksRect.Height * TickHeightMultiplier );
 				//Calculate the ticks Y coordinate
 				Int32 startTickY = ticksRect.Bottom - tickY;
-				//Draw all segments
-				for ( Int32 i = TickFrequency; i < Range; i += TickFrequency )
+				//Draw all segments; with a frequency below 1 only the start and the end
+				for ( Int32 i = TickFrequency; TickFrequency > 0 && i < Range; i += TickFrequency )
 				{
 					Int32 tickX = (Int32)( ticksRect.Left + offsrt * i );
 					_paintGraphics.DrawLine( pen, tickX, startTickY, tickX, ticksRect.Bottom );

@@ -576,6 +576,7 @@ namespace NewUIControls
 		/// <param name="e"><see cref="T:System.Windows.Forms.KeyEventArgs"/> that contains event data.</param>
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
+			base.OnKeyDown(e);
 			int step = 0;
 			if (Orientation == Orientation.Horizontal)
 			{
@@ -766,8 +767,10 @@ namespace NewUIControls
 		/// </returns>
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
-			if (((Orientation == Orientation.Horizontal) && ((keyData & Keys.Right) != 0)) ||
-				((Orientation == Orientation.Vertical) && ((keyData & Keys.Delete) != 0)))
+			// The arrow keys, with or without modifiers, are kept from dialog navigation; Enter,
+			// Escape and the rest go on to the dialog.
+			Keys keyCode = keyData & Keys.KeyCode;
+			if ((keyCode == Keys.Left) || (keyCode == Keys.Right) || (keyCode == Keys.Up) || (keyCode == Keys.Down))
 			{
 				switch (keyData)
 				{
@@ -879,8 +882,8 @@ namespace NewUIControls
 		/// <summary>
 		/// Draws an optional base line along the outer edge, one tick every TickFrequency value
 		/// units, and a tick at each end. Value 0 and value Range are drawn separately from the
-		/// loop so the end ticks always appear. TickFrequency must be positive, or the loop never
-		/// ends. Ticks are shifted by TickPositionOffset pixels along the track.
+		/// loop so the end ticks always appear. With a TickFrequency below 1 only the end ticks are
+		/// drawn. Ticks are shifted by TickPositionOffset pixels along the track.
 		/// </summary>
 		private void DrawTickItems(Rectangle boundRectangle, bool isTopLeft)
 		{
@@ -918,7 +921,7 @@ namespace NewUIControls
 				{
 					int i;
 					int pos;
-					for (i = TickFrequency; i < range; i += TickFrequency)
+					for (i = TickFrequency; (TickFrequency > 0) && (i < range); i += TickFrequency)
 					{
 						pos = (int) (boundRectangle.Left + sizeMultiplier*i) + tickOffset;
 						_paintGraphics.DrawLine(pen, pos, boundRectangle.Top, pos, boundRectangle.Bottom);
@@ -932,7 +935,7 @@ namespace NewUIControls
 				{
 					int i;
 					int pos;
-					for (i = TickFrequency; i < range; i += TickFrequency)
+					for (i = TickFrequency; (TickFrequency > 0) && (i < range); i += TickFrequency)
 					{
 						pos = (int) (boundRectangle.Top + sizeMultiplier*i) + tickOffset;
 						_paintGraphics.DrawLine(pen, boundRectangle.Left, pos, boundRectangle.Right, pos);

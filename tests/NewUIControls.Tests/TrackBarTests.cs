@@ -74,6 +74,63 @@ namespace NewUIControls.Tests
         [Theory]
         [InlineData(typeof(AdvancedTrackBar))]
         [InlineData(typeof(AdvancedTrackBarHorizontal))]
+        [InlineData(typeof(AdvancedTrackBarVertical))]
+        [InlineData(typeof(AdvancedTextSlider))]
+        public void EnterAndEscapeReachTheDialogWhileArrowsAndKeyDownStayWithTheControl(Type type)
+        {
+            UiTestHelper.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    var accept = new AdvancedButton { DialogResult = DialogResult.OK };
+                    var cancel = new AdvancedButton { DialogResult = DialogResult.Cancel };
+                    var bar = (Control)Activator.CreateInstance(type);
+                    form.Controls.AddRange(new[] { accept, cancel, bar });
+                    form.AcceptButton = accept;
+                    form.CancelButton = cancel;
+                    UiTestHelper.Show(form);
+                    bar.Focus();
+                    MethodInfo processDialogKey = typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic);
+                    int keyDowns = 0;
+                    bar.KeyDown += (s, e) => keyDowns++;
+
+                    form.DialogResult = DialogResult.None;
+                    processDialogKey.Invoke(bar, new object[] { Keys.Enter });
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                    form.DialogResult = DialogResult.None;
+                    processDialogKey.Invoke(bar, new object[] { Keys.Escape });
+                    Assert.Equal(DialogResult.Cancel, form.DialogResult);
+                    Assert.False((bool)processDialogKey.Invoke(bar, new object[] { Keys.Right | Keys.Shift }));
+                    UiTestHelper.Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Right));
+                    Assert.Equal(1, keyDowns);
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData(typeof(AdvancedTrackBar))]
+        [InlineData(typeof(AdvancedTrackBarHorizontal))]
+        public void TicksWithAFrequencyOfZeroPaint(Type type)
+        {
+            UiTestHelper.Run(() =>
+            {
+                UIEnvironment.SetRunningMode();
+                using (var bar = (Control)Activator.CreateInstance(type))
+                {
+                    bar.Size = new Size(200, 30);
+                    ((IAdvancedControl)bar).ApplySkin(Skin(false));
+                    dynamic track = bar;
+                    if (bar is AdvancedTrackBar)
+                        track.UseTicks = true;
+                    track.TickFrequency = 0;
+                    UiTestHelper.Paint(bar).Dispose();
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData(typeof(AdvancedTrackBar))]
+        [InlineData(typeof(AdvancedTrackBarHorizontal))]
         public void TheAllowedRegionRefusesValuesOutsideItAndPullsTheValueIn(Type type)
         {
             UiTestHelper.Run(() =>
