@@ -125,8 +125,9 @@ public abstract class AdvancedScrollBarBase : Control, ISupportInitialize, IAdva
                     : trackRect.Height - trackerSize.Height;
             // Pixels per value unit: the free travel of the tracker divided by the value range.
             // For example, a 100 px track with a 20 px tracker and a range of 0..10 gives 80 / 10
-            // = 8 px per unit, so a value of 5 puts the tracker 40 px into the track.
-            Single pixStep = (Single)freeSpace / Range;
+            // = 8 px per unit, so a value of 5 puts the tracker 40 px into the track. A range of
+            // zero keeps the tracker at the start of the track.
+            Single pixStep = Range == 0 ? 0 : (Single)freeSpace / Range;
             Int32 finalMv = (Int32)((Value - Minimum) * pixStep);
             if (Orientation == ScrollOrientation.HorizontalScroll)
             {

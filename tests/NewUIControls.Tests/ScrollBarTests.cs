@@ -89,6 +89,24 @@ namespace NewUIControls.Tests
             });
         }
 
+        [Fact]
+        public void AnEmptyRangeDrawsTheTrackerAtTheStartOfTheTrack()
+        {
+            UiTestHelper.Run(() =>
+            {
+                UIEnvironment.SetRunningMode();
+                using (var bar = new AdvancedHScrollBar { Size = new Size(217, 17), Maximum = 0 })
+                {
+                    bar.ApplySkin(Skin(false));
+                    using (Bitmap painted = UiTestHelper.Paint(bar))
+                    {
+                        Assert.Equal(Color.Navy.ToArgb(), Pixel(painted, 30, false));
+                        Assert.Equal(Color.Silver.ToArgb(), Pixel(painted, 80, false));
+                    }
+                }
+            });
+        }
+
         [Theory]
         [InlineData(20, 10, 1)]
         [InlineData(-3, 0, 1)]
