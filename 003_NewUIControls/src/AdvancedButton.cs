@@ -416,7 +416,7 @@ namespace NewUIControls
 
         [Browsable(true)]
         [Category("Additional appearance")]
-        [DefaultValue(typeof (Color), "White")]
+        [DefaultValue(typeof (Color), "DimGray")]
         public Color DisabledColor
         {
             get
@@ -1451,6 +1451,7 @@ namespace NewUIControls
         protected override void OnTextChanged(EventArgs e)
         {
             this._caption = this.Text;
+            base.OnTextChanged(e);
         }
 
         private Font GetCurrentCaptionFont()

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using NewUIControls.SkinComponents;
@@ -166,6 +167,38 @@ namespace NewUIControls.Tests
                     Assert.True(accept.IsDefault);
                     DialogResult expected = clicked == "accept" ? DialogResult.OK : clicked == "cancel" ? DialogResult.Cancel : clicked == "button" ? DialogResult.Yes : DialogResult.None;
                     Assert.Equal(expected, form.DialogResult);
+                }
+            });
+        }
+
+        [Fact]
+        public void CaptionAndTextRaiseTextChanged()
+        {
+            UiTestHelper.Run(() =>
+            {
+                using (var button = new AdvancedButton())
+                {
+                    int changes = 0;
+                    button.TextChanged += (s, e) => changes++;
+                    button.Caption = "One";
+                    button.Text = "Two";
+                    Assert.Equal(2, changes);
+                    Assert.Equal("Two", button.Caption);
+                }
+            });
+        }
+
+        [Fact]
+        public void TheDesignerKeepsADisabledColorOtherThanTheDefaultDimGray()
+        {
+            UiTestHelper.Run(() =>
+            {
+                using (var button = new AdvancedButton())
+                {
+                    PropertyDescriptor disabledColor = TypeDescriptor.GetProperties(button)["DisabledColor"];
+                    Assert.False(disabledColor.ShouldSerializeValue(button));
+                    button.DisabledColor = Color.White;
+                    Assert.True(disabledColor.ShouldSerializeValue(button));
                 }
             });
         }
