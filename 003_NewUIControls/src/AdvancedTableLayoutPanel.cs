@@ -1244,9 +1244,11 @@ namespace NewUIControls {
 						}
 
 						RowStyle rs = (RowStyle)RowStyles[index];
-						// Unlike the column branch, row heights here are not floored at 1, so a
-						// clamped drag without minimums can reach zero or below.
+						// As in the column branch, both new heights are floored at 1 px.
 						int newPrimaryHeight = curHeight + newSelectedResizeCoord;
+						if (newPrimaryHeight < 1) {
+							newPrimaryHeight = 1;
+						}
 						if (rs.SizeType == SizeType.Percent) {
 							rs.Height = ((float)newPrimaryHeight / (float)this.Height) * 100f;
 						} else {
@@ -1255,6 +1257,9 @@ namespace NewUIControls {
 
 						RowStyle rs2 = (RowStyle)RowStyles[nextIndex];
 						int newSecondaryHeight = nextHeight - newSelectedResizeCoord;
+						if (newSecondaryHeight < 1) {
+							newSecondaryHeight = 1;
+						}
 						if (rs2.SizeType == SizeType.Percent) {
 							rs2.Height = ((float)newSecondaryHeight / (float)this.Height) * 100f;
 						} else {
@@ -1295,7 +1300,8 @@ namespace NewUIControls {
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e) {
-			if (e.KeyCode == Keys.X) {
+			base.OnKeyDown(e);
+			if (e.KeyCode == Keys.X && System.Diagnostics.Debugger.IsAttached) {
 				System.Diagnostics.Debugger.Break();
 			}
 		}

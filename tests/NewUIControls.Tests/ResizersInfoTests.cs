@@ -101,6 +101,29 @@ namespace NewUIControls.Tests
             });
         }
 
+        [Fact]
+        public void ARowDraggedPastTheNextRowLeavesItOnePixel()
+        {
+            WithPanel(EAllowResize.Horizontal, panel =>
+            {
+                panel.Drag(new Point(100, 100), new Point(100, 250));
+
+                Assert.Equal(new[] { 250, 1 }, panel.GetRowHeights());
+            });
+        }
+
+        [Fact]
+        public void KeysReachKeyDown()
+        {
+            WithPanel(EAllowResize.None, panel =>
+            {
+                int keyDowns = 0;
+                panel.KeyDown += (s, e) => keyDowns++;
+                UiTestHelper.Raise(panel, "OnKeyDown", new KeyEventArgs(Keys.X));
+                Assert.Equal(1, keyDowns);
+            });
+        }
+
         [Theory]
         [InlineData(60, 150, 250)]
         [InlineData(390, 250, 150)]
