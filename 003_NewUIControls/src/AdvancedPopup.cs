@@ -247,6 +247,7 @@ namespace NewUIControls
 						if (ContentPanel.Controls[0] == _advancedPopup._userControl
 										&& _advancedPopup._userControl.Size == mControlSize)
 						{
+							mPlacement = _advancedPopup._placement;
 							return;
 						}
 					}

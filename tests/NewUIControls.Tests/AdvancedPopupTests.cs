@@ -102,6 +102,35 @@ namespace NewUIControls.Tests
         }
 
         [Fact]
+        public void AKeptFormFlippedToTheTopOpensBelowAgainWhenThereIsRoom()
+        {
+            UiTestHelper.Run(() =>
+            {
+                UIEnvironment.SetRunningMode();
+                using (var form = new Form { FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(300, 990, 100, 24) })
+                {
+                    var button = new AdvancedButton { Dock = DockStyle.Fill };
+                    form.Controls.Add(button);
+                    UiTestHelper.Show(form);
+                    using (var popup = new AdvancedPopup(true, new Panel { Size = new Size(150, 120) }, button))
+                    {
+                        popup.Show();
+                        UiTestHelper.DoEvents();
+                        Assert.Equal(990 - 120, popup.Form.Top);
+                        popup.Close();
+                        form.Top = 200;
+                        UiTestHelper.DoEvents();
+
+                        popup.Show();
+                        UiTestHelper.DoEvents();
+                        Assert.Equal(224, popup.Form.Top);
+                        popup.Close();
+                    }
+                }
+            });
+        }
+
+        [Fact]
         public void AResizablePopupHasACornerGripThatResizesIt()
         {
             WithPopup(new Point(300, 200), (popup, button) =>
