@@ -716,9 +716,10 @@ namespace NewUIControls
 		public Rectangle GetTrackerRectangle()
 		{
 			Rectangle trackRectangle = GetTicksRectangle();
-			Single multiplier = (Single)trackRectangle.Width / (Single)Range;
+			Single multiplier = Range == 0 ? 0 : (Single)trackRectangle.Width / (Single)Range;
 			// Centres the tracker on the value: with a 200 px ticks area, range 10 and Value 5,
-			// the centre lies 100 px in, and the left edge is half a frame before it.
+			// the centre lies 100 px in, and the left edge is half a frame before it. A range of
+			// zero centres it on the start.
 			return new Rectangle( (Int32)( trackRectangle.Left + ( Value - Minimum ) * multiplier ) - TrackerSize.Width / 2, _trackArea.Top + TrackerPadding.Top, TrackerSize.Width, TrackerSize.Height );
 		}
 

@@ -174,8 +174,8 @@ namespace NewUIControls
 		/// TicksRectangle. Horizontal: Left + (Value - Minimum) * width / range - thumbWidth / 2.
 		/// Vertical: the same measure taken up from the bottom, so Minimum sits at the bottom. For
 		/// example, a ticks width of 80, a range of 10, Value 5 and a thumb width of 10 give X =
-		/// Left + 40 - 5. When Minimum equals Maximum the range is zero and the float division
-		/// yields infinity or NaN before the cast to int.
+		/// Left + 40 - 5. When Minimum equals Maximum the range is zero and the thumb is centred on
+		/// the start.
 		/// </summary>
 		private Rectangle TrackerRectangle
 		{
@@ -187,7 +187,7 @@ namespace NewUIControls
 				Rectangle trackerRect;
 				if (Orientation == Orientation.Horizontal)
 				{
-					float ticsSizeMultiplier = ticksRectangle.Width / (float)range;
+					float ticsSizeMultiplier = range == 0 ? 0 : ticksRectangle.Width / (float)range;
 					trackerRect = new Rectangle(
 						new Point((int)((ticksRectangle.Left) + ((Value - Minimum) * ticsSizeMultiplier) - (trackerSize.Width / 2f)),
 						TrackBackgroundPadding.Top + TrackerPadding.Top),
@@ -195,7 +195,7 @@ namespace NewUIControls
 				}
 				else
 				{
-					float ticsSizeMultiplier = ticksRectangle.Height / (float)range;
+					float ticsSizeMultiplier = range == 0 ? 0 : ticksRectangle.Height / (float)range;
 
 					Padding trackerBackgroundPadding = TrackBackgroundPadding;
 					trackerRect = new Rectangle(

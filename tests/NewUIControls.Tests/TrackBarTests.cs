@@ -110,6 +110,32 @@ namespace NewUIControls.Tests
         [Theory]
         [InlineData(typeof(AdvancedTrackBar))]
         [InlineData(typeof(AdvancedTrackBarHorizontal))]
+        public void AnEmptyRangeDrawsTheTrackerAtTheStart(Type type)
+        {
+            UiTestHelper.Run(() =>
+            {
+                UIEnvironment.SetRunningMode();
+                using (var form = new Form())
+                {
+                    var bar = (Control)Activator.CreateInstance(type);
+                    bar.Size = new Size(200, 30);
+                    ((IAdvancedControl)bar).ApplySkin(Skin(false));
+                    form.Controls.Add(bar);
+                    UiTestHelper.MoveCursorAway();
+                    UiTestHelper.Show(form);
+                    dynamic track = bar;
+                    track.Maximum = 0;
+                    using (Bitmap painted = UiTestHelper.Paint(bar))
+                    {
+                        Assert.Equal(Color.Red.ToArgb(), painted.GetPixel(5, 10).ToArgb());
+                    }
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData(typeof(AdvancedTrackBar))]
+        [InlineData(typeof(AdvancedTrackBarHorizontal))]
         public void TicksWithAFrequencyOfZeroPaint(Type type)
         {
             UiTestHelper.Run(() =>
