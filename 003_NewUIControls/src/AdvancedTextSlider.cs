@@ -1600,9 +1600,7 @@ namespace NewUIControls
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
 			Keys keyCode = keyData & Keys.KeyCode;
-			if ((keyCode != Keys.Left && keyCode != Keys.Right && keyCode != Keys.Up && keyCode != Keys.Down)
-				|| keyData == Keys.Tab
-				|| keyData == (Keys.LButton | Keys.Back | Keys.Shift))
+			if (keyCode != Keys.Left && keyCode != Keys.Right && keyCode != Keys.Up && keyCode != Keys.Down)
 				return base.ProcessDialogKey(keyData);
 		    return false;
 		}

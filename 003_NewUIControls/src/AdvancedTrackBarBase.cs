@@ -771,16 +771,7 @@ namespace NewUIControls
 			// Escape and the rest go on to the dialog.
 			Keys keyCode = keyData & Keys.KeyCode;
 			if ((keyCode == Keys.Left) || (keyCode == Keys.Right) || (keyCode == Keys.Up) || (keyCode == Keys.Down))
-			{
-				switch (keyData)
-				{
-					case Keys.Tab:
-					case Keys.Tab | Keys.Shift:
-						break;
-					default:
-						return false;
-				}
-			}
+				return false;
 			return base.ProcessDialogKey(keyData);
 		}
 
