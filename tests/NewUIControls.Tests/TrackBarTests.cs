@@ -17,6 +17,15 @@ namespace NewUIControls.Tests
             return skin;
         }
 
+        private static Control SkinnedHorizontalBar(Type type)
+        {
+            UIEnvironment.SetRunningMode();
+            var bar = (Control)Activator.CreateInstance(type);
+            bar.Size = new Size(200, 30);
+            ((IAdvancedControl)bar).ApplySkin(Skin(false));
+            return bar;
+        }
+
         private static void Mouse(Control bar, string handler, MouseButtons button, int along, bool vertical, int delta = 0)
         {
             Point location = vertical ? new Point(10, 200 - along) : new Point(along, 10);
@@ -114,12 +123,9 @@ namespace NewUIControls.Tests
         {
             UiTestHelper.Run(() =>
             {
-                UIEnvironment.SetRunningMode();
                 using (var form = new Form())
                 {
-                    var bar = (Control)Activator.CreateInstance(type);
-                    bar.Size = new Size(200, 30);
-                    ((IAdvancedControl)bar).ApplySkin(Skin(false));
+                    Control bar = SkinnedHorizontalBar(type);
                     form.Controls.Add(bar);
                     UiTestHelper.MoveCursorAway();
                     UiTestHelper.Show(form);
@@ -140,11 +146,8 @@ namespace NewUIControls.Tests
         {
             UiTestHelper.Run(() =>
             {
-                UIEnvironment.SetRunningMode();
-                using (var bar = (Control)Activator.CreateInstance(type))
+                using (Control bar = SkinnedHorizontalBar(type))
                 {
-                    bar.Size = new Size(200, 30);
-                    ((IAdvancedControl)bar).ApplySkin(Skin(false));
                     dynamic track = bar;
                     if (bar is AdvancedTrackBar)
                         track.UseTicks = true;
